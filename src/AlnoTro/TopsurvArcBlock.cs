@@ -65,7 +65,7 @@ namespace AlnoTro
             CurrentTransaction.AddNewlyCreatedDBObject(newBlock, true);
 
             // Create new block content aligned to base point
-            Curve arc = new Arc(insertionPoint, radius, startAngle, endAngle);
+            Curve arc = new Autodesk.AutoCAD.DatabaseServices.Arc(insertionPoint, radius, startAngle, endAngle);
             arc.SetDatabaseDefaults();
 
             // Add the new arc to the block definition

@@ -61,7 +61,7 @@ namespace AlnoTro
 
             // Create new block content aligned to base point
             Vector3d normal = new Vector3d(0, 0, 1);
-            Curve circle = new Circle(insertionPoint, normal, radius);
+            Curve circle = new Autodesk.AutoCAD.DatabaseServices.Circle(insertionPoint, normal, radius);
             circle.SetDatabaseDefaults();
 
             // Add the new circle to the block definition

@@ -21,7 +21,7 @@ namespace SelvaRel
     /// transaction, the COM application objects, and the styles and objects gathered during a
     /// transfer.
     /// </summary>
-    public class Civil3DSession
+    public partial class Civil3DSession
     {
         internal AlnoTro.Point.InternalCollection Points { get; private set; }
         internal AlnoTro.Polyline.InternalCollection Polylines { get; private set; }

@@ -11,7 +11,7 @@ namespace SelvaRel
     /// Holds one document's database and transaction plus the index caches filled by the
     /// enumeration calls.
     /// </summary>
-    internal class Civil3DSession
+    public partial class Civil3DSession
     {
         /// <summary>
         /// Static and not synchronized, so ids are unique only while sessions are created from one
@@ -19,14 +19,8 @@ namespace SelvaRel
         /// </summary>
         private static int m_LastFreeId;
 
-        public D.Database CurrentDatabase { get; private set; }
-        public A.Document CurrentDocument { get; private set; }
-        public D.Transaction CurrentTransaction { get; private set; }
         public int SessionId { get; private set; }
 
-        public Line.InternalCollection Lines { get; private set; }
-        public Point.InternalCollection Points { get; private set; }
-        public PolyFaceMesh.InternalCollection Polyfaces { get; private set; }
 
         static Civil3DSession()
         {
