@@ -102,6 +102,15 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
         public static DocumentCollection DocumentManager { get; private set; }
 
+        /// <summary>
+        /// The COM application object of the running program; null until the host's part starts
+        /// the program.
+        /// </summary>
+        public static object AcadApplication { get; private set; }
+
+        public static void StartProgram() { AcadApplication = new Autodesk.AutoCAD.Interop.AcadProgram(); }
+        public static void QuitProgram() { AcadApplication = null; }
+
         public static object GetSystemVariable(string name) { return SystemVariables[name.ToUpperInvariant()]; }
         public static void SetSystemVariable(string name, object value) { SystemVariables[name.ToUpperInvariant()] = value; }
     }

@@ -1,22 +1,92 @@
 // Stand-in for the CAD program's COM view of a drawing (the host cannot be had here): the same
-// drawing data as the database, seen through the COM interfaces.
+// drawing data as the database, seen through the COM interfaces. One view per drawing serves as
+// its COM document and its COM database.
 using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 
 namespace Autodesk.AutoCAD.Interop.Common
 {
-    public class AcadDatabaseView : AcadDatabase
+    public partial class AcadDocumentView : AcadDocument, AcadDatabase
     {
-        internal AcadDatabaseView(Database db) { Database = db; }
+        private readonly List<string> m_Commands = new List<string>();
 
-        public Database Database { get; private set; }
+        internal AcadDocumentView(Database db) { Drawing = db; }
 
-        public AcadModelSpace ModelSpace { get { return Block(BlockTableRecord.ModelSpace); } }
+        public Database Drawing { get; private set; }
+        public AcadDatabase Database { get { return this; } }
+        public string Name { get { return Document.Name; } }
+        public bool Active { get { return Application.DocumentManager.MdiActiveDocument == Document; } }
+        public AcadModelSpace ModelSpace { get { return (AcadModelSpace)Blocks.Item(BlockTableRecord.ModelSpace); } }
+        public AcadBlocks Blocks { get { return new AcadBlocksView(Drawing); } }
+        public AcadLayers Layers { get { return new AcadLayersView(Drawing); } }
 
-        internal AcadBlockView Block(string name)
+        /// <summary>
+        /// The command lines sent to this drawing, in order.
+        /// </summary>
+        public IList<string> Commands { get { return m_Commands; } }
+
+        public void SendCommand(string command) { m_Commands.Add(command); }
+
+        private Document Document { get { return Application.DocumentManager.GetDocument(Drawing); } }
+
+        internal static T Table<T>(Database db, ObjectId id) where T : SymbolTable
         {
-            BlockTable bt = (BlockTable)Database.BlockTableId.Target;
-            return new AcadBlockView((BlockTableRecord)bt[name].Target);
+            return (T)db.TransactionManager.GetObject(id, OpenMode.ForRead, false);
+        }
+    }
+
+    public class AcadBlocksView : AcadBlocks
+    {
+        private readonly Database m_Drawing;
+
+        internal AcadBlocksView(Database db) { m_Drawing = db; }
+
+        /// <summary>
+        /// A block by name; a missing one throws.
+        /// </summary>
+        public AcadBlock Item(object index)
+        {
+            BlockTable bt = AcadDocumentView.Table<BlockTable>(m_Drawing, m_Drawing.BlockTableId);
+            return new AcadBlockView((BlockTableRecord)bt[(string)index].Target);
+        }
+    }
+
+    public class AcadLayerView : AcadLayer
+    {
+        internal AcadLayerView(string name) { Name = name; }
+        public string Name { get; private set; }
+    }
+
+    public class AcadLayersView : AcadLayers
+    {
+        private readonly Database m_Drawing;
+
+        internal AcadLayersView(Database db) { m_Drawing = db; }
+
+        private LayerTable Table { get { return AcadDocumentView.Table<LayerTable>(m_Drawing, m_Drawing.LayerTableId); } }
+
+        /// <summary>
+        /// A layer by name; a missing one throws.
+        /// </summary>
+        public AcadLayer Item(object index)
+        {
+            return new AcadLayerView(((LayerTableRecord)Table[(string)index].Target).Name);
+        }
+
+        public AcadLayer Add(string name)
+        {
+            LayerTableRecord record = new LayerTableRecord();
+            record.Name = name;
+            Table.Add(record);
+            return new AcadLayerView(name);
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return Table.Cast<ObjectId>().Select(id => new AcadLayerView(((LayerTableRecord)id.Target).Name)).GetEnumerator();
         }
     }
 

@@ -737,7 +737,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         /// </summary>
         public object AcadDatabase
         {
-            get { return m_AcadDatabase ?? (m_AcadDatabase = new Autodesk.AutoCAD.Interop.Common.AcadDatabaseView(this)); }
+            get { return m_AcadDatabase ?? (m_AcadDatabase = new Autodesk.AutoCAD.Interop.Common.AcadDocumentView(this)); }
         }
 
         public ObjectId GetObjectId(bool createIfNotFound, Handle handle, int reserved)

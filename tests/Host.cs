@@ -21,6 +21,8 @@ namespace SelvaRel.Tests
         {
             if (fresh)
                 CloseAllDrawings();
+            if (Application.AcadApplication == null)
+                Application.StartProgram();
             H = Sessions.OpenSession(name);
             Sessions.OpenDocumentLock(H);
             Sessions.OpenTransaction(H);

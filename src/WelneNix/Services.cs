@@ -33,7 +33,9 @@ namespace WelneNix
             }
             catch (System.Exception)
             {
-                // silently fail
+                // Where the running-object lookup fails, take the program's own application
+                // object, which the host hands a loaded plug-in; null when none is running.
+                app = (AcadApplication)Autodesk.AutoCAD.ApplicationServices.Application.AcadApplication;
             }
 
             return app;
