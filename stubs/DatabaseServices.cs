@@ -714,6 +714,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return table.ObjectId;
         }
 
+        internal IEnumerable<DBObject> Objects { get { return m_Objects.Values; } }
+
         internal void Register(DBObject obj)
         {
             obj.Database = this;

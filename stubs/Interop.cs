@@ -21,11 +21,21 @@ namespace Autodesk.AutoCAD.Interop
 
 namespace Autodesk.AutoCAD.Interop.Common
 {
+    public enum AcColorMethod
+    {
+        acColorMethodByLayer = 192,
+        acColorMethodByBlock = 193,
+        acColorMethodByRGB = 194,
+        acColorMethodByACI = 195
+    }
+
     public interface AcadAcCmColor
     {
+        AcColorMethod ColorMethod { get; set; }
         int Red { get; }
         int Green { get; }
         int Blue { get; }
+        void SetRGB(int red, int green, int blue);
     }
 
     public interface AcadDatabase : IAcadDatabase { }

@@ -88,11 +88,33 @@ namespace AlnoTro
 		//color
 		public static void SetColor(Int32 hSession, Int64 id, Int32 color)
 		{
+			Civil3DSession session = Civil3DSessions.GetSession(hSession);
+			AeccApplication app = session.CurrentAeccApplication;
+			IAeccDatabase database = (IAeccDatabase)app.ActiveDocument.Database;
+			AeccLandPoint __AeccPoint = (AeccLandPoint)database.ObjectIdToObject(AeccDatabaseServices.HandleToObjectId(id));
 
+			// A set ByLayer flag gives ByLayer; otherwise the value is a Win32 colour.
+			AcadAcCmColor trueColor = __AeccPoint.TrueColor;
+			if ((color & Utility.GetByLayerFlag32()) == 0)
+			{
+				System.Drawing.Color rgb = Conversions.ConvertFromWin32Color(color);
+				trueColor.SetRGB(rgb.R, rgb.G, rgb.B);
+			}
+			else
+			{
+				trueColor.ColorMethod = AcColorMethod.acColorMethodByLayer;
+			}
+			__AeccPoint.TrueColor = trueColor;
 		}
 		//style
 		public static void SetStyle(Int32 hSession, Int64 id, Int32 style)
 		{
+			Civil3DSession session = Civil3DSessions.GetSession(hSession);
+			AeccApplication app = session.CurrentAeccApplication;
+			IAeccDatabase database = (IAeccDatabase)app.ActiveDocument.Database;
+			AeccLandPoint __AeccPoint = (AeccLandPoint)database.ObjectIdToObject(AeccDatabaseServices.HandleToObjectId(id));
+
+			__AeccPoint.Style = PointStyle.GetAeccPointStyle(hSession, style);
 		}
 
 		public static string GetPointNumberAsString(Int32 hSession, Int64 point_id)

@@ -15,7 +15,7 @@ namespace SelvaRel
 public class CSelvatroToCivil3DConnectExchangeImpl2014 : ServicedComponent, ISelvatroToCivil3DConnectExchange 
 {
     /// <summary>
-    /// The call is forwarded as-is, and ImportLandXML does nothing.
+    /// The call is forwarded as-is.
     /// </summary>
     public void Exchange_ExportLandXML(int hSession, string sFileName)
     {

@@ -230,8 +230,35 @@ public class Exchange
         }
     }
 
-    public static void ImportLandXML(int hExchange, string sFileName)
+    /// <summary>
+    /// Sends the import command to the same document as the export, without the corridor check:
+    /// importing is what brings corridors.
+    /// </summary>
+    public static void ImportLandXML(int hSession, string sFileName)
     {
+        if (sFileName == string.Empty)
+        {
+            return;
+        }
+
+        SelvaRel.Civil3DSession session = SelvaRel.Civil3DSessions.GetSession(hSession);
+
+        try
+        {
+            Autodesk.AECC.Interop.UiRoadway.AeccRoadwayDocument roadDoc = (Autodesk.AECC.Interop.UiRoadway.AeccRoadwayDocument)session.CurrentRoadApplication.ActiveDocument;
+            if (roadDoc != null)
+            {
+                // Cleaned as for the export, since the name is embedded in the same kind of
+                // quoted command line.
+                string fileName = (sFileName ?? string.Empty).Replace("\"", string.Empty).Replace("\r", string.Empty).Replace("\n", string.Empty);
+                roadDoc.SendCommand("_.-landxmlin \"" + fileName + "\" \n");
+            }
+        }
+        catch (System.Exception ex)
+        {
+            string msg = "ImportLandXML failed: " + ex.Message;
+            AlnoTro.Trace.Message(msg);
+        }
     }
 }
 }

@@ -43,10 +43,10 @@ namespace SelvaRel
     public interface ISelvatroToCivil3DConnectExchange
     {
         /// <summary>
-        /// Export takes a session handle, while import takes an exchange handle.
+        /// Export and import both take the session handle.
         /// </summary>
         void Exchange_ExportLandXML(int hSession, string sFileName);
-        void Exchange_ImportLandXML(int hExchange, string sFileName);
+        void Exchange_ImportLandXML(int hSession, string sFileName);
     }
 
     [ComVisible(true)]
