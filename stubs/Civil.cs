@@ -14,7 +14,6 @@ namespace Autodesk.AECC.Interop.Land
 
     public interface AeccPoints : IEnumerable
     {
-        int Count { get; }
         AeccPoint Add(object location);
     }
 

@@ -164,8 +164,6 @@ namespace Autodesk.AECC.Interop.Land
 
         internal AeccPointsStandIn(AcadDocumentView document) { m_Document = document; }
 
-        public int Count { get { return m_Document.InModelSpace<AeccPoint>().Count(); } }
-
         public AeccPoint Add(object location)
         {
             double[] xyz = (double[])location;

@@ -4,6 +4,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.Geometry;
 
@@ -52,16 +53,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public bool IsNull { get { return Target == null; } }
         public Handle Handle { get { return new Handle(Target.HandleValue); } }
         public Database Database { get { return Target == null ? null : Target.Database; } }
-
-        public override bool Equals(object obj) { return obj is ObjectId && ((ObjectId)obj).Target == Target; }
-        public override int GetHashCode() { return Target == null ? 0 : Target.GetHashCode(); }
-        public static bool operator ==(ObjectId a, ObjectId b) { return a.Target == b.Target; }
-        public static bool operator !=(ObjectId a, ObjectId b) { return a.Target != b.Target; }
     }
 
     public class DBObject : IDisposable
     {
         private readonly List<ObjectContext> m_Contexts = new List<ObjectContext>();
+        private readonly List<DBObject> m_Owned = new List<DBObject>();
 
         internal long HandleValue { get; set; }
         public Database Database { get; internal set; }
@@ -73,12 +70,30 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void UpgradeOpen() { }
 
         /// <summary>
+        /// Takes part as owned by this object: it joins this object's drawing, now or when this
+        /// object does.
+        /// </summary>
+        internal ObjectId Own(DBObject part)
+        {
+            m_Owned.Add(part);
+            if (Database != null)
+                part.AddToDatabase(Database);
+            return part.ObjectId;
+        }
+
+        internal IEnumerable<DBObject> Owned { get { return m_Owned.ToArray(); } }
+
+        internal IEnumerator OwnedIds() { return Owned.Select(o => o.ObjectId).GetEnumerator(); }
+
+        /// <summary>
         /// Gives this object, and what it owns, a handle in db. An object keeps its first handle.
         /// </summary>
-        internal virtual void AddToDatabase(Database db)
+        internal void AddToDatabase(Database db)
         {
             if (Database == null)
                 db.Register(this);
+            foreach (DBObject part in m_Owned)
+                part.AddToDatabase(db);
         }
 
         /// <summary>
@@ -218,30 +233,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
     /// </summary>
     public class Polyline3d : Curve, IEnumerable
     {
-        private readonly List<PolylineVertex3d> m_Vertices = new List<PolylineVertex3d>();
-
         public bool Closed { get; set; }
 
-        public ObjectId AppendVertex(PolylineVertex3d vertex)
-        {
-            m_Vertices.Add(vertex);
-            if (Database != null)
-                vertex.AddToDatabase(Database);
-            return vertex.ObjectId;
-        }
+        public ObjectId AppendVertex(PolylineVertex3d vertex) { return Own(vertex); }
 
-        internal override void AddToDatabase(Database db)
-        {
-            base.AddToDatabase(db);
-            foreach (PolylineVertex3d vertex in m_Vertices)
-                vertex.AddToDatabase(db);
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            foreach (PolylineVertex3d vertex in m_Vertices)
-                yield return vertex.ObjectId;
-        }
+        public IEnumerator GetEnumerator() { return OwnedIds(); }
     }
 
     public class PolylineVertex3d : Entity
@@ -274,31 +270,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
     /// </summary>
     public class PolyFaceMesh : Entity, IEnumerable
     {
-        private readonly List<Entity> m_Parts = new List<Entity>();
+        public ObjectId AppendVertex(PolyFaceMeshVertex vertex) { return Own(vertex); }
+        public ObjectId AppendFaceRecord(FaceRecord record) { return Own(record); }
 
-        public ObjectId AppendVertex(PolyFaceMeshVertex vertex) { return Append(vertex); }
-        public ObjectId AppendFaceRecord(FaceRecord record) { return Append(record); }
-
-        private ObjectId Append(Entity part)
-        {
-            m_Parts.Add(part);
-            if (Database != null)
-                part.AddToDatabase(Database);
-            return part.ObjectId;
-        }
-
-        internal override void AddToDatabase(Database db)
-        {
-            base.AddToDatabase(db);
-            foreach (Entity part in m_Parts)
-                part.AddToDatabase(db);
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            foreach (Entity part in m_Parts)
-                yield return part.ObjectId;
-        }
+        public IEnumerator GetEnumerator() { return OwnedIds(); }
     }
 
     public class PolyFaceMeshVertex : Entity
@@ -423,34 +398,20 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
     }
 
+    /// <summary>
+    /// The attributes of a block reference, which owns them.
+    /// </summary>
     public class AttributeCollection : IEnumerable
     {
         private readonly BlockReference m_Owner;
-        private readonly List<AttributeReference> m_Attributes = new List<AttributeReference>();
 
         internal AttributeCollection(BlockReference owner) { m_Owner = owner; }
 
-        public int Count { get { return m_Attributes.Count; } }
+        public int Count { get { return m_Owner.Owned.Count(); } }
 
-        public ObjectId AppendAttribute(AttributeReference attribute)
-        {
-            m_Attributes.Add(attribute);
-            if (m_Owner.Database != null)
-                attribute.AddToDatabase(m_Owner.Database);
-            return attribute.ObjectId;
-        }
+        public ObjectId AppendAttribute(AttributeReference attribute) { return m_Owner.Own(attribute); }
 
-        internal void AddToDatabase(Database db)
-        {
-            foreach (AttributeReference attribute in m_Attributes)
-                attribute.AddToDatabase(db);
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            foreach (AttributeReference attribute in m_Attributes)
-                yield return attribute.ObjectId;
-        }
+        public IEnumerator GetEnumerator() { return m_Owner.OwnedIds(); }
     }
 
     /// <summary>
@@ -480,12 +441,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
                     * Matrix3d.Displacement(new Vector3d(-origin.X, -origin.Y, -origin.Z));
             }
         }
-
-        internal override void AddToDatabase(Database db)
-        {
-            base.AddToDatabase(db);
-            AttributeCollection.AddToDatabase(db);
-        }
     }
 
     public class SymbolTableRecord : DBObject
@@ -498,8 +453,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     /// </summary>
     public class SymbolTable : DBObject, IEnumerable
     {
-        private readonly List<SymbolTableRecord> m_Records = new List<SymbolTableRecord>();
-
         public bool Has(string name) { return Find(name) != null; }
 
         public ObjectId this[string name]
@@ -517,21 +470,15 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
             if (Has(record.Name))
                 throw new ArgumentException("Duplicate record name: " + record.Name);
-            m_Records.Add(record);
-            record.AddToDatabase(Database);
-            return record.ObjectId;
+            return Own(record);
         }
 
         private SymbolTableRecord Find(string name)
         {
-            return m_Records.Find(r => string.Equals(r.Name ?? string.Empty, name, StringComparison.OrdinalIgnoreCase));
+            return Owned.Cast<SymbolTableRecord>().FirstOrDefault(r => string.Equals(r.Name ?? string.Empty, name, StringComparison.OrdinalIgnoreCase));
         }
 
-        public IEnumerator GetEnumerator()
-        {
-            foreach (SymbolTableRecord record in m_Records)
-                yield return record.ObjectId;
-        }
+        public IEnumerator GetEnumerator() { return OwnedIds(); }
     }
 
     public class BlockTable : SymbolTable { }
@@ -547,33 +494,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
     /// </summary>
     public class BlockTableRecord : SymbolTableRecord, IEnumerable<ObjectId>
     {
-        private readonly List<Entity> m_Entities = new List<Entity>();
-
         public static string ModelSpace { get { return "*Model_Space"; } }
-        public static string PaperSpace { get { return "*Paper_Space"; } }
 
         public Point3d Origin { get; set; }
 
-        public ObjectId AppendEntity(Entity entity)
-        {
-            m_Entities.Add(entity);
-            if (Database != null)
-                entity.AddToDatabase(Database);
-            return entity.ObjectId;
-        }
+        public ObjectId AppendEntity(Entity entity) { return Own(entity); }
 
-        internal override void AddToDatabase(Database db)
-        {
-            base.AddToDatabase(db);
-            foreach (Entity entity in m_Entities)
-                entity.AddToDatabase(db);
-        }
-
-        public IEnumerator<ObjectId> GetEnumerator()
-        {
-            foreach (Entity entity in m_Entities.ToArray())
-                yield return entity.ObjectId;
-        }
+        public IEnumerator<ObjectId> GetEnumerator() { return Owned.Select(o => o.ObjectId).GetEnumerator(); }
 
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
@@ -641,7 +568,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public DBObject GetObject(ObjectId id, OpenMode mode, bool openErased) { return TransactionManager.GetObject(id, mode, openErased); }
         public void AddNewlyCreatedDBObject(DBObject obj, bool add) { TransactionManager.AddNewlyCreatedDBObject(obj, add); }
         public void Commit() { IsCommitted = true; }
-        public void Dispose() { TransactionManager.End(this); }
+        public void Dispose() { }
     }
 
     public class TransactionManager
@@ -650,12 +577,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         internal TransactionManager(Database db) { m_Database = db; }
 
-        public Transaction TopTransaction { get; private set; }
-        public int GraphicsFlushes { get; private set; }
-
-        public Transaction StartTransaction() { return TopTransaction = new Transaction(this); }
-        internal void End(Transaction transaction) { if (TopTransaction == transaction) TopTransaction = null; }
-        public void QueueForGraphicsFlush() { GraphicsFlushes++; }
+        public Transaction StartTransaction() { return new Transaction(this); }
+        public void QueueForGraphicsFlush() { }
 
         /// <summary>
         /// Objects are found through their id; a null id, or one of another drawing, throws.
