@@ -51,7 +51,7 @@ namespace SelvaRel.Tests
             Assert.True(application.Application_HasDrawing("Drawing2.dwg"));
             Assert.False(application.Application_HasDrawing("drawing2.dwg"));
 
-            int traced = OpenDrawing.TraceLog.Length;
+            int traced = OpenDrawing.TraceMark();
             application.Application_GetDrawingName(2, out string missing, out bool missingCurrent);
             Assert.Equal("", missing);
             Assert.False(missingCurrent);
@@ -102,7 +102,7 @@ namespace SelvaRel.Tests
             try
             {
                 var application = new CSelvatroToCivil3DConnectApplicationImpl2014();
-                int traced = OpenDrawing.TraceLog.Length;
+                int traced = OpenDrawing.TraceMark();
                 Assert.False(application.Application_Initialize());
                 Assert.Equal(0, application.Application_GetDrawingsCount());
                 Assert.False(application.Application_HasDrawing("Drawing1.dwg"));

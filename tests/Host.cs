@@ -70,6 +70,16 @@ namespace SelvaRel.Tests
             return (T)Tr.GetObject(WelneNix.DatabaseServices.HandleToObjectId(handle, Db), OpenMode.ForRead);
         }
 
+        /// <summary>
+        /// Traces a mark, which also lets the trace writer clear a log left by an earlier run, and
+        /// returns the length of the log.
+        /// </summary>
+        public static int TraceMark()
+        {
+            AlnoTro.Trace.Message("-- test --");
+            return TraceLog.Length;
+        }
+
         public static string TraceLog
         {
             get

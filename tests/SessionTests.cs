@@ -58,7 +58,7 @@ namespace SelvaRel.Tests
             {
                 Application.SetSystemVariable("DIMSCALE", 1.0);
             }
-            int traced = OpenDrawing.TraceLog.Length;
+            int traced = OpenDrawing.TraceMark();
             sessions2020.OpenTransaction(4711);
             sessions2014.CloseTransaction(4711);
             sessions2014.CloseSession(4711);

@@ -88,10 +88,7 @@ namespace AlnoTro
 		//color
 		public static void SetColor(Int32 hSession, Int64 id, Int32 color)
 		{
-			Civil3DSession session = Civil3DSessions.GetSession(hSession);
-			AeccApplication app = session.CurrentAeccApplication;
-			IAeccDatabase database = (IAeccDatabase)app.ActiveDocument.Database;
-			AeccLandPoint __AeccPoint = (AeccLandPoint)database.ObjectIdToObject(AeccDatabaseServices.HandleToObjectId(id));
+			AeccLandPoint __AeccPoint = FindPoint(hSession, id);
 
 			// A set ByLayer flag gives ByLayer; otherwise the value is a Win32 colour.
 			AcadAcCmColor trueColor = __AeccPoint.TrueColor;
@@ -109,12 +106,18 @@ namespace AlnoTro
 		//style
 		public static void SetStyle(Int32 hSession, Int64 id, Int32 style)
 		{
-			Civil3DSession session = Civil3DSessions.GetSession(hSession);
-			AeccApplication app = session.CurrentAeccApplication;
-			IAeccDatabase database = (IAeccDatabase)app.ActiveDocument.Database;
-			AeccLandPoint __AeccPoint = (AeccLandPoint)database.ObjectIdToObject(AeccDatabaseServices.HandleToObjectId(id));
-
+			AeccLandPoint __AeccPoint = FindPoint(hSession, id);
 			__AeccPoint.Style = PointStyle.GetAeccPointStyle(hSession, style);
+		}
+
+		/// <summary>
+		/// The point whose handle Create returned, looked up as GetPointNumberAsString does.
+		/// </summary>
+		private static AeccLandPoint FindPoint(Int32 hSession, Int64 id)
+		{
+			AeccApplication app = Civil3DSessions.GetSession(hSession).CurrentAeccApplication;
+			IAeccDatabase database = (IAeccDatabase)app.ActiveDocument.Database;
+			return (AeccLandPoint)database.ObjectIdToObject(AeccDatabaseServices.HandleToObjectId(id));
 		}
 
 		public static string GetPointNumberAsString(Int32 hSession, Int64 point_id)

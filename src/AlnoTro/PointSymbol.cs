@@ -21,7 +21,7 @@ namespace AlnoTro
         /// <summary>
         /// Symbol types run from 0 to SymbolTypeCount - 1.
         /// </summary>
-        public const int SymbolTypeCount = 17;
+        private const int SymbolTypeCount = 17;
 
         /// <summary>
         /// Name of the block of a symbol type; a type outside 0 to 16 throws.
