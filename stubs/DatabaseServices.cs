@@ -104,13 +104,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public class Entity : DBObject
     {
-        public Entity()
-        {
-            Color = Color.FromColorIndex(ColorMethod.ByLayer, 256);
-            Layer = "0";
-            Linetype = "ByLayer";
-            LineWeight = LineWeight.ByLayer;
-        }
+        public Entity() { SetDatabaseDefaults(); }
 
         public Color Color { get; set; }
         public string Layer { get; set; }
