@@ -213,9 +213,8 @@ namespace SelvaRel
             
             Civil3DSession session = GetSession(handle);
             session.Uninitialize();
-            // RemoveAt shifts every later session down by one, so handles already given out for
-            // those sessions then refer to other sessions or to none.
-            Sessions.RemoveAt((int)handle);
+            // The slot is emptied, not removed, so the handles of later sessions stay valid.
+            Sessions[(int)handle] = null;
         }
         public static void OpenDocumentLock(int handle)
         {
