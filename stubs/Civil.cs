@@ -35,6 +35,7 @@ namespace Autodesk.AECC.Interop.Land
 
     public interface AeccPointStyles : IEnumerable
     {
+        AeccPointStyle this[object index] { get; }
         AeccPointStyle Add(string name);
     }
 
@@ -64,6 +65,7 @@ namespace Autodesk.AECC.Interop.Land
 
     public interface AeccLabelStyles : IEnumerable
     {
+        AeccLabelStyle this[object index] { get; }
         AeccLabelStyle Add(string name);
     }
 

@@ -86,6 +86,8 @@ namespace Autodesk.AECC.Interop.Land
         AeccLabelStyle AeccLabelStyles.Add(string name) { return (AeccLabelStyle)Add(name); }
         AeccSurfaceStyle AeccSurfaceStyles.Add(string name) { return (AeccSurfaceStyle)Add(name); }
         AeccSurfaceStyle AeccSurfaceStyles.this[object index] { get { return (AeccSurfaceStyle)this[(string)index]; } }
+        AeccPointStyle AeccPointStyles.this[object index] { get { return (AeccPointStyle)this[(string)index]; } }
+        AeccLabelStyle AeccLabelStyles.this[object index] { get { return (AeccLabelStyle)this[(string)index]; } }
 
         public IEnumerator GetEnumerator() { return m_Items.Select(i => i.Value).GetEnumerator(); }
     }
@@ -309,6 +311,9 @@ namespace Autodesk.AECC.Interop.Land
 
         public AeccTinSurface AddTinSurface(AeccTinCreationData data)
         {
+            // The surface's layer is made when the drawing lacks it.
+            if (!((LayerTable)m_Document.Drawing.LayerTableId.Target).Has(data.Layer))
+                m_Document.Layers.Add(data.Layer);
             AeccTinSurfaceEntity surface = new AeccTinSurfaceEntity(data);
             m_Document.AppendToModelSpace(surface);
             return surface;

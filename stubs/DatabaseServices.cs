@@ -106,14 +106,30 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         public Entity() { SetDatabaseDefaults(); }
 
+        private string m_Layer;
+
         public Color Color { get; set; }
-        public string Layer { get; set; }
         public string Linetype { get; set; }
+
+        /// <summary>
+        /// A name that the entity's drawing, or the working drawing outside one, lacks throws.
+        /// </summary>
+        public string Layer
+        {
+            get { return m_Layer; }
+            set
+            {
+                Database db = Database ?? HostApplicationServices.WorkingDatabase;
+                if (db != null && !((LayerTable)db.LayerTableId.Target).Has(value))
+                    throw new KeyNotFoundException("eKeyNotFound: " + value);
+                m_Layer = value;
+            }
+        }
         public LineWeight LineWeight { get; set; }
 
         public ObjectId LayerId
         {
-            set { Layer = ((LayerTableRecord)value.Target).Name; }
+            set { m_Layer = ((LayerTableRecord)value.Target).Name; }
         }
 
         public ObjectId LinetypeId
@@ -124,7 +140,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void SetDatabaseDefaults()
         {
             Color = Color.FromColorIndex(ColorMethod.ByLayer, 256);
-            Layer = "0";
+            m_Layer = "0";
             Linetype = "ByLayer";
             LineWeight = LineWeight.ByLayer;
         }
@@ -507,6 +523,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             LineWeight = LineWeight.ByLineWeightDefault;
         }
 
+        public bool IsLocked { get; set; }
         public Color Color { get; set; }
         public bool IsHidden { get; set; }
         public ObjectId LinetypeObjectId { get; set; }
@@ -575,12 +592,17 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void QueueForGraphicsFlush() { }
 
         /// <summary>
-        /// Objects are found through their id; a null id, or one of another drawing, throws.
+        /// Objects are found through their id; a null id, or one of another drawing, throws, and so
+        /// does opening an entity on a locked layer for write.
         /// </summary>
         public DBObject GetObject(ObjectId id, OpenMode mode, bool openErased)
         {
             if (id.IsNull || id.Database != m_Database)
                 throw new InvalidOperationException("eInvalidObjectId");
+            Entity entity = id.Target as Entity;
+            if (mode == OpenMode.ForWrite && entity != null
+                && ((LayerTableRecord)((LayerTable)m_Database.LayerTableId.Target)[entity.Layer].Target).IsLocked)
+                throw new InvalidOperationException("eOnLockedLayer");
             return id.Target;
         }
 

@@ -22,25 +22,27 @@ namespace SelvaRel.Tests
                 long line = d.Plugin.TopsurvPolylineBlock_Create(d.H, "L1", "Survey", 100, 200, 3, false, out long hLine);
                 d.Plugin.Polyline_AddPoint(d.H, hLine, 100, 200, 3, 0);
                 d.Plugin.Polyline_AddPoint(d.H, hLine, 110, 200, 3, 0);
-                d.Plugin.TopsurvPolylineBlock_Create(d.H, "L2", "Survey", 0, 0, 0, 0, 0, 0, true, out long hLine3d);
+                d.Plugin.TopsurvPolylineBlock_Create(d.H, "L2", "Kerbs", 0, 0, 0, 0, 0, 0, true, out long hLine3d);
                 d.Plugin.Polyline_AddPoint(d.H, hLine3d, 5, 5, 5, 0);
                 d.Plugin.TopsurvArcBlock_Create(d.H, "A1", "Survey", 10, 20, 0, 2, 0, 1, 0, 0, 0, out long hArc);
                 d.Plugin.TopsurvCircleBlock_Create(d.H, "C1", "Survey", 10, 20, 0, 4, 0, 0, 0, out long hCircle);
 
+                var layers = (LayerTable)d.Tr.GetObject(d.Db.LayerTableId, OpenMode.ForRead);
+                ((LayerTableRecord)d.Tr.GetObject(layers["Survey"], OpenMode.ForWrite)).IsLocked = true;
                 Assert.Equal("P7", BlockOf(d, point).Name);
                 Assert.Equal("L1", BlockOf(d, line).Name);
                 Assert.Equal("Survey", d.Open<BlockReference>(point).Layer);
                 d.Plugin.Point_GetObjectIdCollection(d.H, out var points);
                 d.Plugin.Point_Get(d.H, Ids(points).Single(), out string name, out string layer, out double n, out double e, out double h, out int color);
-                Assert.Equal(new[] { 200.0, 100.0, 3.0 }, new[] { n, e, h });
+                Assert.Equal(new[] { 100.0, 200.0, 3.0 }, new[] { n, e, h });
                 d.Plugin.Polyline_GetObjectIdCollection(d.H, out var lines);
                 Assert.Equal(2, Ids(lines).Count);
                 d.Plugin.Polyline_GetPoint(d.H, 0, 1, false, out n, out e, out h, out double bulge);
-                Assert.Equal(new[] { 200.0, 110.0 }, new[] { n, e });
+                Assert.Equal(new[] { 110.0, 200.0 }, new[] { n, e });
                 d.Plugin.Arc_GetObjectIdCollection(d.H, out var arcs);
                 d.Plugin.Arc_Get(d.H, Ids(arcs).Single(), out name, out layer, out n, out e, out h, out double start, out double end,
                     out double radius, out color, out int style, out int width);
-                Assert.Equal(new[] { 20.0, 10.0, 2.0 }, new[] { n, e, radius });
+                Assert.Equal(new[] { 10.0, 20.0, 2.0 }, new[] { n, e, radius });
                 d.Plugin.Circle_GetObjectIdCollection(d.H, out var circles);
                 Assert.Single(Ids(circles));
                 Assert.Equal(4, d.Open<Circle>(hCircle).Radius);
@@ -70,6 +72,13 @@ namespace SelvaRel.Tests
                 var nameLayer = (LayerTableRecord)d.Tr.GetObject(layers["TREE_pntno"], OpenMode.ForRead);
                 Assert.Equal(3, nameLayer.Color.ColorIndex);
             }
+            // A new session on the same drawing finds the block and its attribute definitions.
+            using (var d = new OpenDrawing(fresh: false))
+            {
+                d.Plugin.CarlsonPointBlock_CreateDefinitions(d.H);
+                long reference = d.Plugin.CarlsonPointBlock_Create(d.H, "P2", "Survey", "TREE", 0, 0, 0, "0.00", "TREE");
+                Assert.Equal(3, BlockOf(d, reference).Cast<ObjectId>().Count(id => d.Tr.GetObject(id, OpenMode.ForRead) is AttributeDefinition));
+            }
         }
 
         [Fact]
@@ -79,6 +88,7 @@ namespace SelvaRel.Tests
             {
                 long reference = d.Plugin.TopsurvPointBlock_Create(d.H, "P2", "Survey", 100, 200, 0);
                 long block = d.Plugin.Utility_GetBlockIdFromBlockReference(d.H, reference);
+                d.Plugin.Layer_Create(d.H, "Attrs");
                 long definition = d.Plugin.Attributes_CreateAttributeDefinition(d.H, block, "Owner", "OWNER", "-", 100, 200, 0, "Attrs", 1, false);
                 long attribute = d.Plugin.Attributes_CreateAttribute(d.H, reference, definition, "OWNER", "city", 0, 0, 0);
 

@@ -39,7 +39,7 @@ namespace SelvaRel.Tests
                 d.Plugin.AeccPoint_GetObjectIdCollection(d.H, out var points);
                 Assert.Equal(new long[] { 0, 1 }, Ids(points));
                 d.Plugin.AeccPoint_Get(d.H, 1, out string name, out string layer, out double n, out double e, out double h, out string description);
-                Assert.Equal(new object[] { "2", "Cogo", 210.0, 110.0, 4.0, "POLE" }, new object[] { name, layer, n, e, h, description });
+                Assert.Equal(new object[] { "2", "Cogo", 110.0, 210.0, 4.0, "POLE" }, new object[] { name, layer, n, e, h, description });
             }
         }
 
@@ -63,6 +63,14 @@ namespace SelvaRel.Tests
                 Assert.Equal(2, components[1].Color.Value);
                 Assert.Equal(0.01, components[1].BorderStyle.Gap.Value, 9);
             }
+            // A new session on the same drawing uses the styles already there.
+            using (var d = new OpenDrawing(fresh: false))
+            {
+                d.Plugin.PointStyle_CreateDefinitions(d.H);
+                long point = d.Plugin.AeccPoint_Create(d.H, "Q", "Cogo", "", 0, 0, 0, 0, 5);
+                Assert.Equal("SELVATRO_SYMBOL_05", Point(d, point).Style.MarkerSymbolName);
+                Assert.Equal("MAGNET Point Label Style", Point(d, point).LabelStyle.Name);
+            }
         }
 
         [Fact]
@@ -77,8 +85,8 @@ namespace SelvaRel.Tests
                 d.Plugin.AeccPoint_GetObjectIdCollection(d.H, out var points);
                 d.Plugin.AeccPoint_Get(d.H, Ids(points).Single(), out string name, out string layer, out double n, out double e, out double h, out string description);
                 Assert.Equal("inner", name);
-                Assert.Equal(50, n, 9);
-                Assert.Equal(51, e, 9);
+                Assert.Equal(51, n, 9);
+                Assert.Equal(50, e, 9);
                 Assert.Equal(7, h, 9);
             }
         }
@@ -107,7 +115,7 @@ namespace SelvaRel.Tests
                 Assert.DoesNotContain(vertices, v => v.Z == 9);
                 Assert.All(vertices, v => Assert.Equal(v.X == 0 ? (v.Y == 0 ? 1 : 4) : (v.Y == 10 ? 3 : 2), v.Z));
                 d.Plugin.Surface_GetVertex(d.H, id, 0, out double n, out double e, out double h);
-                Assert.Equal(new[] { vertices[0].X, vertices[0].Y, vertices[0].Z }, new[] { n, e, h });
+                Assert.Equal(new[] { vertices[0].Y, vertices[0].X, vertices[0].Z }, new[] { n, e, h });
             }
         }
 

@@ -65,6 +65,20 @@ namespace SelvaRel.Tests
             return id;
         }
 
+        /// <summary>
+        /// Draws entities in a block whose reference, turned half round at (100, 0), sits in a
+        /// second block placed at (0, 50): a point (x, y) of them lands at (100 - x, 50 - y).
+        /// </summary>
+        public void DrawNested(params Entity[] entities)
+        {
+            ObjectId inner = DefineBlock("Inner", new Autodesk.AutoCAD.Geometry.Point3d(0, 0, 0));
+            foreach (Entity entity in entities)
+                Draw(entity, "Inner");
+            ObjectId outer = DefineBlock("Outer", new Autodesk.AutoCAD.Geometry.Point3d(0, 0, 0));
+            Draw(new BlockReference(new Autodesk.AutoCAD.Geometry.Point3d(100, 0, 0), inner) { Rotation = Math.PI }, "Outer");
+            Draw(new BlockReference(new Autodesk.AutoCAD.Geometry.Point3d(0, 50, 0), outer));
+        }
+
         public T Open<T>(long handle) where T : DBObject
         {
             return (T)Tr.GetObject(WelneNix.DatabaseServices.HandleToObjectId(handle, Db), OpenMode.ForRead);

@@ -28,8 +28,9 @@ namespace SelvaRel.Tests
             sessions.CloseDocumentLock(named);
             Assert.True(tr.IsCommitted);
             Assert.Equal(0, first.LockCount);
-            sessions.CloseSession(current);
             sessions.CloseSession(named);
+            Assert.Same(first.Database, Civil3DSessions.GetSession(current).CurrentDatabase);
+            sessions.CloseSession(current);
         }
 
         [Fact]
@@ -83,13 +84,14 @@ namespace SelvaRel.Tests
                 Assert.Equal(2, angle);
 
                 new CSelvatroToCivil3DSettingsImpl2014().GlobalSettings_SetTextSize(d.H, 2.5);
+                d.Plugin.Layer_Create(d.H, "T");
                 d.Plugin.Text_Write(d.H, "T", "label", 100, 200, 0, 1, 0);
                 d.Plugin.Text_GetObjectIdCollection(d.H, out var texts);
                 texts.MoveNext();
                 d.Plugin.Text_Get(d.H, (long)texts.Current, out string text, out string layer, out double n, out double e, out double h,
                     out double height, out double rotation, out int style, out int color);
-                Assert.Equal(202.5, n);
-                Assert.Equal(95.0, e);
+                Assert.Equal(95.0, n);
+                Assert.Equal(202.5, e);
                 Assert.Equal(2.5, height);
             }
         }

@@ -208,10 +208,9 @@ namespace AlnoTro
 			InternalRepresentation internalRepresentation = session.AeccPoints.Get(id);
 			name = internalRepresentation.Name;
 			layer_name = internalRepresentation.LayerName;
-			// X carries easting, so n gets easting and e gets northing, the reverse of the order
-			// Create takes.
-			n = internalRepresentation.Position.X;
-			e = internalRepresentation.Position.Y;
+			// X carries easting and Y northing, the order Create takes.
+			n = internalRepresentation.Position.Y;
+			e = internalRepresentation.Position.X;
 			h = internalRepresentation.Position.Z;
 			raw_description = internalRepresentation.RawDescription;
 		}

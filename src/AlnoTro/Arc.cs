@@ -125,7 +125,7 @@ namespace AlnoTro
         /// </summary>
         private static string GetLayerName(string layer_name, string code_name)
         {
-            if (code_name != string.Empty)
+            if (!string.IsNullOrEmpty(code_name))
             {
                 return code_name;
             }
@@ -175,7 +175,7 @@ namespace AlnoTro
                     if (obj is BlockReference)
                     {
                         BlockReference br = obj as BlockReference;
-                        ExtractArcs(br, session, idArray);
+                        ExtractArcs(br, session, idArray, Matrix3d.Identity);
                     }
             }
 
@@ -184,15 +184,13 @@ namespace AlnoTro
 
         /// <summary>
         /// Adds the arcs of one block definition, recursing into nested references. Each arc is
-        /// placed with the reference's BlockTransform.
+        /// placed with the reference's BlockTransform, combined with those of the outer references.
         /// </summary>
         private static void ExtractArcs(BlockReference br,
-            Civil3DSession session, ArrayList list)
+            Civil3DSession session, ArrayList list, Matrix3d parent)
         {
             BlockTableRecord block_table_record = session.CurrentTransaction.GetObject(br.BlockTableRecord, OpenMode.ForWrite) as BlockTableRecord;
-            // Only the current reference's transform is applied. A nested reference is handled
-            // with its own BlockTransform, not combined with this one.
-            Matrix3d matrix = br.BlockTransform;
+            Matrix3d matrix = parent * br.BlockTransform;
             foreach (ObjectId id in block_table_record)
             {
                 DBObject obj = session.CurrentTransaction.GetObject(id, OpenMode.ForRead);
@@ -213,7 +211,7 @@ namespace AlnoTro
                     if (obj is BlockReference)
                     {
                         BlockReference oldBr = obj as BlockReference;
-                        ExtractArcs(oldBr, session, list);
+                        ExtractArcs(oldBr, session, list, matrix);
                     }
             }
         }
@@ -239,9 +237,8 @@ namespace AlnoTro
                     this.EndAngle = arc_copy.EndAngle;
                     this.Radius = arc_copy.Radius;
 
-                    // Stores the true RGB value as ARGB, so a by-layer arc reports the colour that
-                    // was resolved rather than the by-layer flag.
-                    this.Color = arc_copy.Color.ColorValue.ToArgb();
+                    // A by-layer arc reports the by-layer flag, any other colour its Win32 value.
+                    this.Color = arc_copy.Color.IsByLayer ? Utility.GetByLayerFlag32() : Conversions.ConvertFromSystemColor(arc_copy.Color.ColorValue);
                     this.Style = 0;
                     this.Width = 0;
                 }
@@ -276,10 +273,9 @@ namespace AlnoTro
             name = info.Name;
             layer_name = info.Layer;
 
-            // X is returned as northing and Y as easting. This is the reverse of the mapping
-            // Create uses.
-            center_n = info.Center.X;
-            center_e = info.Center.Y;
+            // Y is returned as northing and X as easting, the mapping Create uses.
+            center_n = info.Center.Y;
+            center_e = info.Center.X;
             center_h = info.Center.Z;
 
             start_angle = info.StartAngle;

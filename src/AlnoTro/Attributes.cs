@@ -58,12 +58,12 @@ namespace AlnoTro
         }
 
         /// <summary>
-        /// Definition with an empty default value, visible, at the info layer's slot index, placed
-        /// relative to the block origin.
+        /// Definition with the code's tag, an empty default value, visible, at the info layer's slot
+        /// index, placed relative to the block origin.
         /// </summary>
         public static long CreateAttributeDefinition(int hSession, long hBlock, InfoLayer info_layer, string code_name)
         {
-            return CreateAttributeDefinition(hSession, hBlock, info_layer.AttrName, info_layer.AttrTag, "", info_layer.GenerateLayerName(code_name), info_layer.Index, true);
+            return CreateAttributeDefinition(hSession, hBlock, info_layer.AttrName, info_layer.GenerateAttributeTag(code_name), "", info_layer.GenerateLayerName(code_name), info_layer.Index, true);
         }
 
         /// <summary>

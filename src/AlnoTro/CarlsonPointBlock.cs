@@ -87,8 +87,8 @@ namespace AlnoTro
         }
 
         /// <summary>
-        /// Adds a block holding one point at its origin. A second call on the same drawing reuses
-        /// the same block name.
+        /// Adds a block holding one point at its origin. A second call on the same drawing returns
+        /// the block already there.
         /// </summary>
         private static long CreateBlockDefinition(int hSession)
         {
@@ -103,6 +103,8 @@ namespace AlnoTro
 
             // Create our new block table record...
             BlockTable bt = (BlockTable)trans.GetObject(db.BlockTableId, OpenMode.ForWrite, false);
+            if (bt.Has("Carlson Point Block"))
+                return DatabaseServices.ObjectIdToHandle(bt["Carlson Point Block"]);
             BlockTableRecord btr = new BlockTableRecord();
 
             btr.Name = "Carlson Point Block";
@@ -123,7 +125,7 @@ namespace AlnoTro
 
         /// <summary>
         /// Returns the definition handle for this info layer and code, using first the session
-        /// cache, then the block table, and otherwise creating it.
+        /// cache, then the point block, and otherwise creating it.
         /// </summary>
         private static long CreateOrReturnAttributeDefinition(int hSession, InfoLayer il, string code_name)
         {
@@ -146,10 +148,10 @@ namespace AlnoTro
             }
             catch
             {
-                //Search the block table for an existing attribute definition
+                //Search the point block for an existing attribute definition
                 BlockTable bt = (BlockTable)trans.GetObject(db.BlockTableId, OpenMode.ForWrite);
-                BlockTableRecord btr = (BlockTableRecord)trans.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForRead);
-                foreach (ObjectId id in bt)
+                BlockTableRecord btr = (BlockTableRecord)trans.GetObject(DatabaseServices.HandleToObjectId(BlockDefinition, db), OpenMode.ForRead);
+                foreach (ObjectId id in btr)
                 {
                     DBObject obj = trans.GetObject(id, OpenMode.ForRead);
                     if (obj is AttributeDefinition)

@@ -124,12 +124,11 @@ public class Circle
     }
 
     /// <summary>
-    /// A non-empty code name always takes precedence over the layer name. A null code name is not
-    /// equal to string.Empty, so it is returned as the layer name.
+    /// A non-empty code name always takes precedence over the layer name.
     /// </summary>
     private static string GetLayerName(string layer_name, string code_name)
     {
-        if (code_name != string.Empty)
+        if (!string.IsNullOrEmpty(code_name))
         {
             return code_name;
         }
@@ -177,7 +176,7 @@ public class Circle
             else if (dbo is BlockReference)
             {
                 BlockReference br = dbo as BlockReference;
-                ExtractCircles(br, session, ids);
+                ExtractCircles(br, session, ids, Matrix3d.Identity);
             }
         }
 
@@ -186,13 +185,12 @@ public class Circle
 
     /// <summary>
     /// This recurses through nested block references. Each circle is placed with the transform of
-    /// its immediate reference only, tm, and transforms from outer references are not combined with
-    /// it.
+    /// its immediate reference combined with those of the outer references, tm.
     /// </summary>
-    private static void ExtractCircles(Autodesk.AutoCAD.DatabaseServices.BlockReference br, SelvaRel.Civil3DSession session, ArrayList list)
+    private static void ExtractCircles(Autodesk.AutoCAD.DatabaseServices.BlockReference br, SelvaRel.Civil3DSession session, ArrayList list, Matrix3d parent)
     {
         BlockTableRecord btr = session.CurrentTransaction.GetObject(br.BlockTableRecord, OpenMode.ForWrite) as BlockTableRecord;
-        Matrix3d tm = br.BlockTransform;
+        Matrix3d tm = parent * br.BlockTransform;
 
         foreach (ObjectId obId in btr)
         {
@@ -212,7 +210,7 @@ public class Circle
             else if (dbo is BlockReference)
             {
                 BlockReference brr = dbo as BlockReference;
-                ExtractCircles(brr, session, list);
+                ExtractCircles(brr, session, list, tm);
             }
         }
     }
@@ -223,10 +221,9 @@ public class Circle
         InternalRepresentation cir = session.Circles.Get(handle);
         name = cir.Name;
         layer_name = cir.Layer;
-        // Center.X holds easting and Center.Y holds northing, so this mapping reports them under
-        // the opposite names from the order used in Create.
-        center_n = cir.Center.X;
-        center_e = cir.Center.Y;
+        // Center.X holds easting and Center.Y holds northing, as in Create.
+        center_n = cir.Center.Y;
+        center_e = cir.Center.X;
         center_h = cir.Center.Z;
         radius = cir.Radius;
         color = cir.Color;
@@ -250,9 +247,8 @@ public class Circle
                 Layer = c.Layer;
                 Center = new CoordPoint(c.Center);
                 Radius = c.Radius;
-                // ColorValue resolves ByLayer and ByBlock to concrete colours, so the ByLayer
-                // state is not kept.
-                Color = c.Color.ColorValue.ToArgb();
+                // ByLayer gives the library's ByLayer flag, any other colour its Win32 value.
+                Color = c.Color.IsByLayer ? Utility.GetByLayerFlag32() : WelneNix.Conversions.ConvertFromSystemColor(c.Color.ColorValue);
                 Style = 0;
                 Width = 0;
             }

@@ -138,8 +138,8 @@ namespace AlnoTro
         /// <param name="hSession">セッションハンドル</param>
         /// <param name="handle">Face3Dオブジェクトハンドル</param>
         /// <param name="vertex_id">頂点インデックス</param>
-        /// <param name="n">X座標</param>
-        /// <param name="e">Y座標</param>
+        /// <param name="n">Y座標</param>
+        /// <param name="e">X座標</param>
         /// <param name="h">Z座標</param>
         public static void GetVertex(Int32 hSession, long handle, Int16 vertex_id, out double n, out double e, out double h)
         {
@@ -150,8 +150,8 @@ namespace AlnoTro
             // The returned corner is in world coordinates, with any block transform already
             // applied.
             CoordPoint cpoint = face.GetVertexAt(vertex_id);
-            n = cpoint.X;
-            e = cpoint.Y;
+            n = cpoint.Y;
+            e = cpoint.X;
             h = cpoint.Z;
         }
 

@@ -44,7 +44,7 @@ namespace AlnoTro
                     var acBlkRef = acEnt as D.BlockReference;
                     // Nested lines are added to the same list, so ids from top-level and
                     // block-contained lines share one index sequence.
-                    ExtractLines(acBlkRef, session, lst);
+                    ExtractLines(acBlkRef, session, lst, Autodesk.AutoCAD.Geometry.Matrix3d.Identity);
                 }
             }
 
@@ -52,15 +52,14 @@ namespace AlnoTro
         }
 
         /// <summary>
-        /// Walks a block definition recursively. Each nested level passes only its own
-        /// BlockTransform, so an inner reference's outer placement is not combined into the stored
-        /// coordinates.
+        /// Walks a block definition recursively. Each nested level combines its own
+        /// BlockTransform with those of the outer references.
         /// </summary>
-        private static void ExtractLines(D.BlockReference br, Civil3DSession session, System.Collections.ArrayList list)
+        private static void ExtractLines(D.BlockReference br, Civil3DSession session, System.Collections.ArrayList list, G.Matrix3d parent)
         {
             // The block record is opened for write although only its contents are read.
             D.BlockTableRecord obj1 = session.CurrentTransaction.GetObject(br.BlockTableRecord, D.OpenMode.ForWrite) as D.BlockTableRecord;
-            var trans = br.BlockTransform;
+            var trans = parent * br.BlockTransform;
 
             foreach (D.ObjectId id in obj1)
             {
@@ -74,7 +73,7 @@ namespace AlnoTro
                 else if (obj2 is D.BlockReference)
                 {
                     var acBlkRef = obj2 as D.BlockReference;
-                    ExtractLines(acBlkRef, session, list);
+                    ExtractLines(acBlkRef, session, list, trans);
                 }
             }
         }
@@ -92,13 +91,13 @@ namespace AlnoTro
 
             name = info.Name;
             layer_name = info.Layer;
-            // X is reported as the north value and Y as east, matching the (e, n, h) order used
+            // Y is reported as the north value and X as east, matching the (e, n, h) order used
             // when points are created.
-            start_n = info.Start.X;
-            start_e = info.Start.Y;
+            start_n = info.Start.Y;
+            start_e = info.Start.X;
             start_h = info.Start.Z;
-            end_n = info.End.X;
-            end_e = info.End.Y;
+            end_n = info.End.Y;
+            end_e = info.End.X;
             end_h = info.End.Z;
             color = info.Color;
             style = info.Style;

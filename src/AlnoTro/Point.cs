@@ -73,7 +73,7 @@ namespace AlnoTro
                 else if (acEnt is D.BlockReference)
                 {
                     var acBlkRef = acEnt as D.BlockReference;
-                    ExtractPoints(acBlkRef, session, lst);
+                    ExtractPoints(acBlkRef, session, lst, Autodesk.AutoCAD.Geometry.Matrix3d.Identity);
                 }
             }
 
@@ -81,13 +81,13 @@ namespace AlnoTro
         }
 
         /// <summary>
-        /// Recurses into nested block references, applying only the current reference's
-        /// BlockTransform at each level.
+        /// Recurses into nested block references, combining each reference's BlockTransform with
+        /// those of the outer references.
         /// </summary>
-        private static void ExtractPoints(D.BlockReference br, Civil3DSession session, System.Collections.ArrayList list)
+        private static void ExtractPoints(D.BlockReference br, Civil3DSession session, System.Collections.ArrayList list, G.Matrix3d parent)
         {
             D.BlockTableRecord obj1 = session.CurrentTransaction.GetObject(br.BlockTableRecord, D.OpenMode.ForWrite) as D.BlockTableRecord;
-            var trans = br.BlockTransform;
+            var trans = parent * br.BlockTransform;
 
             foreach (D.ObjectId id in obj1)
             {
@@ -101,7 +101,7 @@ namespace AlnoTro
                 else if (obj2 is D.BlockReference)
                 {
                     var acBlkRef = obj2 as D.BlockReference;
-                    ExtractPoints(acBlkRef, session, list);
+                    ExtractPoints(acBlkRef, session, list, trans);
                 }
             }
         }
@@ -118,8 +118,8 @@ namespace AlnoTro
             layer_name = info.LayerName;
             color = info.Color;
           
-            // N reads X and E reads Y, so a point built by Create with n=100, e=200 reads back as
-            // n=200, e=100.
+            // N reads Y and E reads X, so a point built by Create with n=100, e=200 reads back as
+            // n=100, e=200.
             n = info.N;
             e = info.E;
             h = info.H;
@@ -151,12 +151,12 @@ namespace AlnoTro
 
             public double N
             {
-                get { return Position.X; }
+                get { return Position.Y; }
             }
 
             public double E
             {
-                get { return Position.Y; }
+                get { return Position.X; }
             }
 
             public double H

@@ -32,9 +32,8 @@ namespace AlnoTro
                 for (int i = 0; i < 17; i++)
                 {
                     string sType = string.Empty;
-                    // Index 15 is not converted and gets the empty key. Any Add failure, whether a
-                    // duplicate key or a style name already in the drawing, is swallowed and that
-                    // style is left out.
+                    // Index 15 is not converted and gets the empty key. Any Add failure, such as a
+                    // duplicate key, is swallowed and that style is left out.
                     if (i != 15)
                     {
                         sType = PointSymbol.SymbolTypeToString(i);
@@ -74,9 +73,17 @@ namespace AlnoTro
             string aeccPointStyleName = "MAGNET Point Style - " + symbol_name;
 
             AeccPointStyles aeccPointStyles = acDocument.PointStyles;
-            // Adding a name that already exists in the drawing throws, and CreateDefinitions
-            // swallows that.
-            AeccPointStyle aeccPointStyle = aeccPointStyles.Add(aeccPointStyleName);
+            AeccPointStyle aeccPointStyle;
+            // The indexer throws when the drawing has no style of that name, and the style is
+            // then added.
+            try
+            {
+                aeccPointStyle = aeccPointStyles[aeccPointStyleName];
+            }
+            catch
+            {
+                aeccPointStyle = aeccPointStyles.Add(aeccPointStyleName);
+            }
             
             aeccPointStyle.MarkerType = AeccMarkerDisplayType.aeccUseSymbolForMarker;
             aeccPointStyle.MarkerSymbolName = symbol_name;
@@ -97,7 +104,15 @@ namespace AlnoTro
             
             string aeccPointLabelStyleName = "MAGNET Point Label Style" ;
             AeccLabelStyles aeccLabelStyles = acDocument.PointLabelStyles;
-            AeccLabelStyle aeccLabelStyle = aeccLabelStyles.Add(aeccPointLabelStyleName);
+            AeccLabelStyle aeccLabelStyle;
+            try
+            {
+                aeccLabelStyle = aeccLabelStyles[aeccPointLabelStyleName];
+            }
+            catch
+            {
+                aeccLabelStyle = aeccLabelStyles.Add(aeccPointLabelStyleName);
+            }
             
             // clear all default settings
             int iCount = aeccLabelStyle.TextComponents.Count;

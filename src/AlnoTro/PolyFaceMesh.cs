@@ -116,7 +116,7 @@ namespace AlnoTro
                 else if (acEnt is D.BlockReference)
                 {
                     var acBlkRef = acEnt as D.BlockReference;
-                    ExtractPolyfaces(acBlkRef, session, lst);
+                    ExtractPolyfaces(acBlkRef, session, lst, Autodesk.AutoCAD.Geometry.Matrix3d.Identity);
                 }
             }
 
@@ -124,13 +124,13 @@ namespace AlnoTro
         }
 
         /// <summary>
-        /// Recurses into nested references, applying only the current reference's BlockTransform at
-        /// each level.
+        /// Recurses into nested references, combining each reference's BlockTransform with those of
+        /// the outer references.
         /// </summary>
-        private static void ExtractPolyfaces(D.BlockReference br, Civil3DSession session, System.Collections.ArrayList list)
+        private static void ExtractPolyfaces(D.BlockReference br, Civil3DSession session, System.Collections.ArrayList list, Autodesk.AutoCAD.Geometry.Matrix3d parent)
         {
             D.BlockTableRecord obj1 = session.CurrentTransaction.GetObject(br.BlockTableRecord, D.OpenMode.ForWrite) as D.BlockTableRecord;
-            var trans = br.BlockTransform;
+            var trans = parent * br.BlockTransform;
 
             foreach (D.ObjectId id in obj1)
             {
@@ -144,7 +144,7 @@ namespace AlnoTro
                 else if (obj2 is D.BlockReference)
                 {
                     var acBlkRef = obj2 as D.BlockReference;
-                    ExtractPolyfaces(acBlkRef, session, list);
+                    ExtractPolyfaces(acBlkRef, session, list, trans);
                 }
             }
         }
@@ -175,12 +175,11 @@ namespace AlnoTro
         {
             Civil3DSession session = Civil3DSessions.GetSession(hSession);
             var info = session.Polyfaces.Get(handle);
-            // Coordinates are returned as stored, X as north and Y as east, the reverse of the
-            // order AddVertex writes.
+            // Y is returned as north and X as east, the order AddVertex writes.
             var vertex = info.Vertices[vertex_id];
 
-            n = vertex.Position.X;
-            e = vertex.Position.Y;
+            n = vertex.Position.Y;
+            e = vertex.Position.X;
             h = vertex.Position.Z;
         }
 

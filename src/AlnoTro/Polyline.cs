@@ -158,7 +158,7 @@ namespace AlnoTro
         private static string GetLayerName(string layer_name, string code_name)
         {
             // Code when used corresponds to Civil3D layer, while layer depends too much on survey settings
-            if (code_name != string.Empty)
+            if (!string.IsNullOrEmpty(code_name))
                 return code_name;
 
             return layer_name;
@@ -343,7 +343,7 @@ namespace AlnoTro
                     break;
 
                 case (int)SelvatroLib.LineStyleType.DASHDOTDOTTED:
-                    LTR.AsciiDescription = "DashDotted _ . _ . _ . _ . _ . _ . _ . _ . _";
+                    LTR.AsciiDescription = "DashDotDotted _ . . _ . . _ . . _ . . _ . . _";
                     LTR.PatternLength = 0.25;
                     LTR.NumDashes = 6;
                     LTR.SetDashLengthAt(0, .1);
@@ -401,7 +401,7 @@ namespace AlnoTro
                 if (obj is BlockReference)
                 {
                     BlockReference br = obj as BlockReference;
-                    ExtractBlocks(br, session, list);
+                    ExtractBlocks(br, session, list, Matrix3d.Identity);
                 }
             }
             enumerator = list.GetEnumerator();
@@ -439,14 +439,14 @@ namespace AlnoTro
         }
 
         /// <summary>
-        /// Recurses into nested block definitions. Only the reference's own BlockTransform is used,
-        /// not one combined with its parents, so entities in nested blocks are placed relative to
-        /// the inner reference alone. A block referenced several times is read once per reference.
+        /// Recurses into nested block definitions. The reference's own BlockTransform is combined
+        /// with those of its parents, so entities in nested blocks are placed in world coordinates.
+        /// A block referenced several times is read once per reference.
         /// </summary>
-        private static void ExtractBlocks(BlockReference br, SelvaRel.Civil3DSession session, System.Collections.ArrayList list)
+        private static void ExtractBlocks(BlockReference br, SelvaRel.Civil3DSession session, System.Collections.ArrayList list, Matrix3d parent)
         {
             BlockTableRecord btr = session.CurrentTransaction.GetObject(br.BlockTableRecord, OpenMode.ForWrite) as BlockTableRecord;
-            Matrix3d matrix = br.BlockTransform;
+            Matrix3d matrix = parent * br.BlockTransform;
 
             foreach (ObjectId objectId in btr)
             {
@@ -458,7 +458,7 @@ namespace AlnoTro
                 if (obj is BlockReference)
                 {
                     BlockReference subbr = obj as BlockReference;
-                    ExtractBlocks(subbr, session, list);
+                    ExtractBlocks(subbr, session, list, matrix);
                 }
             }
 
@@ -491,9 +491,9 @@ namespace AlnoTro
             Polyline.InternalRepresentation.Vertex vertex = polyline.Vertices[point_id];
 
             bulge = vertex.Position.Bulge;
-            // X goes out as n and Y as e, which reverses the swap done in AddPoint.
-            n = vertex.Position.X;
-            e = vertex.Position.Y;
+            // Y goes out as n and X as e, which undoes the swap done in AddPoint.
+            n = vertex.Position.Y;
+            e = vertex.Position.X;
             h = vertex.Position.Z;
         }
         /// <summary>

@@ -169,17 +169,16 @@ namespace AlnoTro
                     //blockreferences aren't real bloks. they reference blok layouts and can point at a specific instance of a content.
                     BlockReference br = o as BlockReference;
 
-                    ExtractTexts(br, session, list);
+                    ExtractTexts(br, session, list, transform);
                 }
             }
         }
 
-        private static void ExtractTexts(BlockReference br, Civil3DSession session, ArrayList list)
+        private static void ExtractTexts(BlockReference br, Civil3DSession session, ArrayList list, Matrix3d parent)
         {
             BlockTableRecord blockDefinition = session.CurrentTransaction.GetObject(br.BlockTableRecord, OpenMode.ForWrite) as BlockTableRecord;
-            // The matrix passed on comes only from this reference. A nested reference calls
-            // GetTexts with its own BlockTransform, not combined with the outer one.
-            Matrix3d transform = br.BlockTransform;
+            // The matrix passed on combines this reference's BlockTransform with the outer ones.
+            Matrix3d transform = parent * br.BlockTransform;
 
             // Matrix describing both position and orientation of block. After you
             // construct the block reference and locate it in the drawing, you can 
@@ -197,10 +196,10 @@ namespace AlnoTro
 
             text = representation.Text;
             layer_name = representation.Layer;
-            // The X value goes out as n and the Y value as e. This matches how Write builds
+            // The Y value goes out as n and the X value as e. This matches how Write builds
             // points, with e as X and n as Y.
-            n = representation.InsertionPoint.X;
-            e = representation.InsertionPoint.Y;
+            n = representation.InsertionPoint.Y;
+            e = representation.InsertionPoint.X;
             h = representation.InsertionPoint.Z;
             text_height = representation.TextHeight;
             rotation_angle = representation.RotationAngle;

@@ -247,8 +247,8 @@ namespace AlnoTro
 
             // An index outside the vertex list throws, because no bounds check is done here.
             InternalRepresentation.Vertex vertex = (InternalRepresentation.Vertex)representation.Vertices[(int)vertex_id];
-            n = vertex.Position.X;
-            e = vertex.Position.Y;
+            n = vertex.Position.Y;
+            e = vertex.Position.X;
             h = vertex.Position.Z;
         }
 

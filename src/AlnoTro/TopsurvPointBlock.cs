@@ -73,9 +73,8 @@ namespace AlnoTro
             MText txtLabel = new MText();
             txtLabel.SetDatabaseDefaults();
             txtLabel.Location = textLocation;
-            // The layer is set by name before the layer is created further down, so the label's
-            // layer may not exist yet at this point.
-            txtLabel.Layer = layer_name;
+            // The label's layer is created here if the drawing lacks it.
+            txtLabel.LayerId = DatabaseServices.CreateOrReturnLayer(layer_name, CurrentDatabase, CurrentTransaction);
             txtLabel.Contents = name;
             txtLabel.TextHeight = gs.TextSize;
             txtLabel.TextStyleId = CurrentDatabase.Textstyle;

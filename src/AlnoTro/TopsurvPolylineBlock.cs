@@ -157,8 +157,8 @@ namespace AlnoTro
             MText txtLabel = new MText();
             txtLabel.SetDatabaseDefaults();
             txtLabel.Location = textLocation;
-            // The label layer is set by name before CreateOrReturnLayer runs below.
-            txtLabel.Layer = layer_name;
+            // The label's layer is created here if the drawing lacks it.
+            txtLabel.LayerId = DatabaseServices.CreateOrReturnLayer(layer_name, CurrentDatabase, CurrentTransaction);
             txtLabel.Contents = name;
             txtLabel.TextHeight = gs.TextSize;
             txtLabel.TextStyleId = CurrentDatabase.Textstyle;

@@ -32,9 +32,8 @@ namespace AlnoTro
             Transaction CurrentTransaction = civil3DSession.CurrentTransaction;
 
             ObjectId blockReferenceId = DatabaseServices.HandleToObjectId(hBlockReference, CurrentDatabase);
-            // This throws if the handle does not refer to a BlockReference. The reference is
-            // opened for write even though it is only read.
-            BlockReference blockReference = (BlockReference)CurrentTransaction.GetObject(blockReferenceId, OpenMode.ForWrite);
+            // This throws if the handle does not refer to a BlockReference.
+            BlockReference blockReference = (BlockReference)CurrentTransaction.GetObject(blockReferenceId, OpenMode.ForRead);
             // This returns the handle of the block definition record, not the reference.
             return DatabaseServices.ObjectIdToHandle(blockReference.BlockTableRecord);
         }
