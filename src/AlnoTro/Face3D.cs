@@ -230,7 +230,7 @@ namespace AlnoTro
             {
                 // The handle is cast to int, so it must be a value returned by Add since the last
                 // Clear; a handle that is negative or too large throws.
-                return (InternalRepresentation)m_Container[(int)index];
+                return m_Container[(int)index];
             }
         }
     }

@@ -22,7 +22,7 @@ namespace AlnoTro
     {
         public static void  CreateDefinitions(int hSession)
         {
-            SelvaRel.Civil3DSession session = SelvaRel.Civil3DSessions.GetSession((int)hSession);
+            SelvaRel.Civil3DSession session = SelvaRel.Civil3DSessions.GetSession(hSession);
             // Styles are built only once per session; a later call reuses the dictionary even if
             // some styles failed.
             if (session.AeccPointStyles == null)
@@ -61,7 +61,7 @@ namespace AlnoTro
         }
         private static AeccPointStyle CreateSelvatroPointStyle(int hSession, string symbol_name)
         {
-            SelvaRel.Civil3DSession session = SelvaRel.Civil3DSessions.GetSession((int)hSession);
+            SelvaRel.Civil3DSession session = SelvaRel.Civil3DSessions.GetSession(hSession);
             
             
             AeccApplication acApplication = session.CurrentAeccApplication;
@@ -98,7 +98,7 @@ namespace AlnoTro
 
         private static AeccLabelStyle CreateSelvatroPointLabelStyle(int hSession)
         {
-            SelvaRel.Civil3DSession session = SelvaRel.Civil3DSessions.GetSession((int)hSession);
+            SelvaRel.Civil3DSession session = SelvaRel.Civil3DSessions.GetSession(hSession);
             AeccApplication acApplication = session.CurrentAeccApplication;
             AeccDocument acDocument = (AeccDocument)acApplication.ActiveDocument;
             
@@ -170,12 +170,12 @@ namespace AlnoTro
         
         public static AeccPointStyle GetAeccPointStyle(int hSession, int style)
         {
-            SelvaRel.Civil3DSession session = SelvaRel.Civil3DSessions.GetSession((int)hSession);
+            SelvaRel.Civil3DSession session = SelvaRel.Civil3DSessions.GetSession(hSession);
             try
             {
                 // Any lookup failure, such as an unknown style number or definitions not yet
                 // built, returns null.
-                string symbol_str = PointSymbol.SymbolTypeToString((int)style);
+                string symbol_str = PointSymbol.SymbolTypeToString(style);
                 return session.AeccPointStyles[symbol_str];
             }
             catch

@@ -246,7 +246,7 @@ namespace AlnoTro
             InternalRepresentation representation = session.TinSurfaces.Get(handle);
 
             // An index outside the vertex list throws, because no bounds check is done here.
-            InternalRepresentation.Vertex vertex = (InternalRepresentation.Vertex)representation.Vertices[(int)vertex_id];
+            InternalRepresentation.Vertex vertex = representation.Vertices[vertex_id];
             n = vertex.Position.Y;
             e = vertex.Position.X;
             h = vertex.Position.Z;

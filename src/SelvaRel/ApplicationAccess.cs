@@ -26,7 +26,7 @@ namespace SelvaRel
 
 		public Int32 Application_GetDrawingsCount()
 		{
-			return (Int32)ApplicationAccess.GetDrawingsCount();
+			return ApplicationAccess.GetDrawingsCount();
 		}
 
 		public void Application_GetDrawingName(Int32 iDrawing, out string sName, out bool bCurrent)
@@ -51,7 +51,7 @@ namespace SelvaRel
 
 		public Int64 Application_GetWindowHandle()
 		{
-			return (Int64)ApplicationAccess.GetWindowHandle();
+			return ApplicationAccess.GetWindowHandle();
 		}
 	}
 

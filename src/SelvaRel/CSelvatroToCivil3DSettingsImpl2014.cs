@@ -19,7 +19,7 @@ namespace SelvaRel
         {
             try
             {
-                Settings.SetDistanceUnits((int)hSession,units);
+                Settings.SetDistanceUnits(hSession, units);
 
             }
             catch (System.Exception ex)
@@ -32,7 +32,7 @@ namespace SelvaRel
         {
             try
             {
-                Settings.SetAngleUnits((int)hSession, units);
+                Settings.SetAngleUnits(hSession, units);
             }
             catch (System.Exception ex)
             {
@@ -47,7 +47,7 @@ namespace SelvaRel
         {
             try
             {
-                Civil3DSession session = Civil3DSessions.GetSession((int)hSession);
+                Civil3DSession session = Civil3DSessions.GetSession(hSession);
                 session.CurrentGlobalSettings.TextSize = text_size;
             }
             catch (System.Exception ex)
@@ -62,7 +62,7 @@ namespace SelvaRel
             units = 0;
             try
             {
-                Settings.GetDistanceUnits((int)hSession, out units);
+                Settings.GetDistanceUnits(hSession, out units);
             }
             catch (System.Exception ex)
             {
@@ -75,7 +75,7 @@ namespace SelvaRel
             units = 0;
             try
             {
-                Settings.GetAngleUnits((int)hSession, out units);
+                Settings.GetAngleUnits(hSession, out units);
             }
             catch (System.Exception ex)
             {

@@ -193,7 +193,7 @@ namespace SelvaRel
         public static Civil3DSession GetSession(int handle)
         {
             // The handle is a list index, so an unknown handle throws ArgumentOutOfRangeException.
-            return Sessions[(int)handle];
+            return Sessions[handle];
         }
         public static int OpenSession(string documentName)
         {
@@ -214,7 +214,7 @@ namespace SelvaRel
             Civil3DSession session = GetSession(handle);
             session.Uninitialize();
             // The slot is emptied, not removed, so the handles of later sessions stay valid.
-            Sessions[(int)handle] = null;
+            Sessions[handle] = null;
         }
         public static void OpenDocumentLock(int handle)
         {

@@ -19,7 +19,7 @@ namespace SelvaRel
     {
         public static void SetDistanceUnits(int hSession, int units)
         {
-           Civil3DSession session = Civil3DSessions.GetSession((int)hSession);
+           Civil3DSession session = Civil3DSessions.GetSession(hSession);
            Database db = session.CurrentDatabase;
            // The int is cast straight to UnitsValue, so a number outside the enum is stored as it
            // is.
@@ -28,21 +28,21 @@ namespace SelvaRel
         }
         public static void SetAngleUnits(int hSession, int units)
         {
-            Civil3DSession session = Civil3DSessions.GetSession((int)hSession);
+            Civil3DSession session = Civil3DSessions.GetSession(hSession);
             Database db = session.CurrentDatabase;
             // The angular unit code is written to AUNITS unchecked.
             db.Aunits =  units;
         }
         public static void GetDistanceUnits(int hSession, out int units)
         {
-            Civil3DSession session = Civil3DSessions.GetSession((int)hSession);
+            Civil3DSession session = Civil3DSessions.GetSession(hSession);
             Database db = session.CurrentDatabase;
 
             units = (int)db.Insunits;
         }
         public static void GetAngleUnits(int hSession, out int units)
         {
-            Civil3DSession session = Civil3DSessions.GetSession((int)hSession);
+            Civil3DSession session = Civil3DSessions.GetSession(hSession);
             Database db = session.CurrentDatabase;
 
             units = db.Aunits;

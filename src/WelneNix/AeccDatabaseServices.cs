@@ -19,7 +19,7 @@ namespace WelneNix
         {
             // On the COM side an id and a handle are the same number, so these conversions only
             // widen the value.
-            return (long)id;
+            return id;
         }
 
 
@@ -30,7 +30,7 @@ namespace WelneNix
         /// <returns>handle</returns>
         public static long ObjectIdToHandle(long id)
         {
-            return (long)id;
+            return id;
         }
 
         /// <summary>
@@ -40,7 +40,7 @@ namespace WelneNix
         /// <returns>object id</returns>
         public static long HandleToObjectId(long handle)
         {
-            return (long)handle;
+            return handle;
         }
 
         /// <summary>

@@ -100,9 +100,9 @@ namespace WelneNix
         {
             // Win32 COLORREF order keeps red in the low byte, so 0x00FF8000 gives R=0, G=128,
             // B=255. The high byte is ignored.
-            int r = (int)(color & 0x000000FF);
-            int g = (int)((color & 0x0000FF00) >> 8);
-            int b = (int)((color & 0x00FF0000) >> 16);
+            int r = color & 0x000000FF;
+            int g = (color & 0x0000FF00) >> 8;
+            int b = (color & 0x00FF0000) >> 16;
             return Color.FromArgb(r, g, b);
         }
         // convert System color to double word value
@@ -110,9 +110,9 @@ namespace WelneNix
         {
 
             // Inverse of ConvertFromWin32Color. Alpha is dropped.
-            int iout = (((int)(color.B)) << 16) |
-                        ((int)(color.G) << 8) |
-                        ((int)(color.R));
+            int iout = (color.B << 16) |
+                        (color.G << 8) |
+                        color.R;
             return iout;
         }
 
@@ -120,9 +120,9 @@ namespace WelneNix
         public static int ConvertFromAcadAcCmColor(Autodesk.AutoCAD.Interop.Common.AcadAcCmColor color)
         {
             // Packs into the same byte order as ConvertFromSystemColor.
-            int iout = (((int)(color.Blue)) << 16) |
-                        ((int)(color.Green) << 8) |
-                        ((int)(color.Red));
+            int iout = (color.Blue << 16) |
+                        (color.Green << 8) |
+                        color.Red;
             return iout;
         }
     }
