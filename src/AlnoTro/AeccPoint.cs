@@ -40,7 +40,7 @@ namespace AlnoTro
 
 			if (__AcadLayer == null)
 			{
-				AcadLayer new_layer = layers.Add(layer_name);
+				layers.Add(layer_name);
 
 			}
 
@@ -72,7 +72,7 @@ namespace AlnoTro
 
 			if (__AcadLayer == null)
 			{
-				AcadLayer new_layer = layers.Add(layer_name);
+				layers.Add(layer_name);
 
 			}
 
@@ -124,12 +124,10 @@ namespace AlnoTro
 		{
 			Civil3DSession session = Civil3DSessions.GetSession(hSession);
 			AeccApplication app = session.CurrentAeccApplication;
-			IAeccDocument aeccDocument = (IAeccDocument)app.ActiveDocument;
 			IAeccDatabase database = (IAeccDatabase)app.ActiveDocument.Database;
 
 			// Turns the handle returned by Create back into an ObjectID of the current database.
-			Int64 scp1 = AeccDatabaseServices.HandleToObjectId(point_id);
-			AeccLandPoint __AeccPoint = (AeccLandPoint)database.ObjectIdToObject(scp1);
+			AeccLandPoint __AeccPoint = (AeccLandPoint)database.ObjectIdToObject(AeccDatabaseServices.HandleToObjectId(point_id));
 
 			return __AeccPoint.Number.ToString();
 		}
@@ -176,8 +174,7 @@ namespace AlnoTro
 					if (ent is AcadBlockReference)
 					{
 						AcadBlockReference block_ref = ent as AcadBlockReference;
-						string str = block_ref.Name;
-						AcadBlock block = acad_blocks.Item(str);
+						AcadBlock block = acad_blocks.Item(block_ref.Name);
 						foreach (object ent_ in block)
 						{
 							if (ent_ is AeccLandPoint)

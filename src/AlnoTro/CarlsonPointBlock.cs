@@ -31,13 +31,9 @@ namespace AlnoTro
             Database db = session.CurrentDatabase;
             Transaction trans = session.CurrentTransaction;
 
-            Autodesk.AutoCAD.Interop.Common.AcadDatabase adb = db.AcadDatabase as Autodesk.AutoCAD.Interop.Common.AcadDatabase;
-            Autodesk.AutoCAD.Interop.Common.AcadModelSpace adms = adb.ModelSpace;
-
             Point3d position = new Point3d(e, n, h);
 
-            long lBlockDefinition = BlockDefinition;
-            ObjectId blockId = DatabaseServices.HandleToObjectId(lBlockDefinition, db);
+            ObjectId blockId = DatabaseServices.HandleToObjectId(BlockDefinition, db);
 
             BlockTable bt = (BlockTable)trans.GetObject(db.BlockTableId, OpenMode.ForWrite, false);
             BlockTableRecord btr = (BlockTableRecord)trans.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForWrite, false);
@@ -96,9 +92,6 @@ namespace AlnoTro
             Database db = session.CurrentDatabase;
             Transaction trans = session.CurrentTransaction;
 
-            Autodesk.AutoCAD.Interop.Common.AcadDatabase adb = db.AcadDatabase as Autodesk.AutoCAD.Interop.Common.AcadDatabase;
-            Autodesk.AutoCAD.Interop.Common.AcadModelSpace adms = adb.ModelSpace;
-
             Point3d position = new Point3d(0, 0, 0);
 
             // Create our new block table record...
@@ -132,9 +125,6 @@ namespace AlnoTro
             Civil3DSession session = Civil3DSessions.GetSession(hSession);
             Database db = session.CurrentDatabase;
             Transaction trans = session.CurrentTransaction;
-
-            Autodesk.AutoCAD.Interop.Common.AcadDatabase adb = db.AcadDatabase as Autodesk.AutoCAD.Interop.Common.AcadDatabase;
-            Autodesk.AutoCAD.Interop.Common.AcadModelSpace adms = adb.ModelSpace;
 
             InfoLayers.CreateOrReturnInfoLayer(il, code_name, db, trans);
 

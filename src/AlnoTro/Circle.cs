@@ -18,7 +18,6 @@ public class Circle
     {
         SelvaRel.Civil3DSession session = SelvaRel.Civil3DSessions.GetSession(hSession);
         Database database = session.CurrentDatabase;
-        var document = session.CurrentDocument;
         Transaction transaction = session.CurrentTransaction;
 
         BlockTable bt = (BlockTable)transaction.GetObject(database.BlockTableId, OpenMode.ForRead);
@@ -54,7 +53,6 @@ public class Circle
     {
         SelvaRel.Civil3DSession session = SelvaRel.Civil3DSessions.GetSession(hSession);
         Database database = session.CurrentDatabase;
-        var document = session.CurrentDocument;
         Transaction transaction = session.CurrentTransaction;
 
         BlockTable bt = (BlockTable)transaction.GetObject(database.BlockTableId, OpenMode.ForRead);
@@ -145,7 +143,6 @@ public class Circle
     {
         SelvaRel.Civil3DSession session = SelvaRel.Civil3DSessions.GetSession(hSession);
         Database database = session.CurrentDatabase;
-        var document = session.CurrentDocument;
         Transaction transaction = session.CurrentTransaction;
 
         ArrayList ids = new ArrayList();

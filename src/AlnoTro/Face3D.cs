@@ -23,7 +23,6 @@ namespace AlnoTro
         {
             Civil3DSession session = Civil3DSessions.GetSession(hSession);
             Database db = session.CurrentDatabase;
-            var doc = session.CurrentDocument;
             Transaction trans = session.CurrentTransaction;
 
             // Face3Dオブジェクトもしくはブロック参照で表示されているFace3Dオブジェクトを取得する

@@ -23,7 +23,6 @@ namespace AlnoTro
         SelvaRel.Civil3DSessions.GetSession(hSession);
 
       Database db = session.CurrentDatabase;
-      var doc = session.CurrentDocument;
       Transaction trans = session.CurrentTransaction;
 
       ObjectId lay_id = DatabaseServices.CreateOrReturnLayer(name, db, trans);
@@ -40,7 +39,6 @@ namespace AlnoTro
         SelvaRel.Civil3DSessions.GetSession(hSession);
 
       Database db = session.CurrentDatabase;
-      var doc = session.CurrentDocument;
       Transaction trans = session.CurrentTransaction;
 
       ObjectId lay_id = DatabaseServices.CreateOrReturnLayer(name, db, trans);
@@ -78,7 +76,6 @@ namespace AlnoTro
         SelvaRel.Civil3DSessions.GetSession(hSession);
 
       Database db = session.CurrentDatabase;
-      var doc = session.CurrentDocument;
       Transaction trans = session.CurrentTransaction;
 
       ArrayList oic = new ArrayList();
@@ -121,7 +118,6 @@ namespace AlnoTro
         SelvaRel.Civil3DSessions.GetSession(hSession);
 
       Database db = session.CurrentDatabase;
-      var doc = session.CurrentDocument;
       Transaction trans = session.CurrentTransaction;
 
       ObjectId lay_id =

@@ -17,7 +17,6 @@ namespace AlnoTro
             Civil3DSession session = Civil3DSessions.GetSession(hSession);
 
             D.Database db = session.CurrentDatabase;
-            var doc = session.CurrentDocument;
             D.Transaction tr = session.CurrentTransaction;
 
             System.Collections.ArrayList lst = new System.Collections.ArrayList();

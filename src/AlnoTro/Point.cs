@@ -21,10 +21,7 @@ namespace AlnoTro
             Civil3DSession session = Civil3DSessions.GetSession(hSession);
 
             D.Database db = session.CurrentDatabase;
-            var doc = session.CurrentDocument;
             D.Transaction tr = session.CurrentTransaction;
-            var acadDb = (Autodesk.AutoCAD.Interop.Common.AcadDatabase)db.AcadDatabase;
-            var acModlSpc = acadDb.ModelSpace;
 
             // Easting goes to X and northing to Y, so (n=100, e=200) is stored as X=200, Y=100.
             G.Point3d pp = new G.Point3d(e, n, h);
@@ -51,7 +48,6 @@ namespace AlnoTro
             Civil3DSession session = Civil3DSessions.GetSession(hSession);
 
             D.Database db = session.CurrentDatabase;
-            var doc = session.CurrentDocument;
             D.Transaction tr = session.CurrentTransaction;
 
             System.Collections.ArrayList lst = new System.Collections.ArrayList();

@@ -22,10 +22,7 @@ namespace AlnoTro
             var session = Civil3DSessions.GetSession(hSession);
 
             Database db = session.CurrentDatabase;
-            var doc = session.CurrentDocument;
             Transaction tr = session.CurrentTransaction;
-            var acadDb = (AcadDatabase)db.AcadDatabase;
-            var acModlSpc = acadDb.ModelSpace;
 
             D.PolyFaceMesh mesh = new D.PolyFaceMesh();
             // Applies the database's current defaults before the entity is appended.
@@ -52,7 +49,6 @@ namespace AlnoTro
         {
             var session = Civil3DSessions.GetSession(hSession);
             Database db = session.CurrentDatabase;
-            var doc = session.CurrentDocument;
             Transaction tr = session.CurrentTransaction;
 
             ObjectId objId = DatabaseServices.HandleToObjectId(mesh_id, db);
@@ -75,7 +71,6 @@ namespace AlnoTro
         {
             var session = Civil3DSessions.GetSession(hSession);
             Database db = session.CurrentDatabase;
-            var doc = session.CurrentDocument;
             Transaction tr = session.CurrentTransaction;
 
             ObjectId objId = DatabaseServices.HandleToObjectId(mesh_id, db);
@@ -94,7 +89,6 @@ namespace AlnoTro
             Civil3DSession session = Civil3DSessions.GetSession(hSession);
 
             D.Database db = session.CurrentDatabase;
-            var doc = session.CurrentDocument;
             D.Transaction tr = session.CurrentTransaction;
 
             System.Collections.ArrayList lst = new System.Collections.ArrayList();

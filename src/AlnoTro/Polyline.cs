@@ -26,7 +26,6 @@ namespace AlnoTro
             SelvaRel.Civil3DSession session = SelvaRel.Civil3DSessions.GetSession(hSession);
 
             Database defaultDB = session.CurrentDatabase;
-            Autodesk.AutoCAD.ApplicationServices.Document doc = session.CurrentDocument;
             Transaction trans = session.CurrentTransaction;
             BlockTable acBlkTbl;
 
@@ -77,7 +76,6 @@ namespace AlnoTro
             SelvaRel.Civil3DSession session = SelvaRel.Civil3DSessions.GetSession(hSession);
 
             Database defaultDB = session.CurrentDatabase;
-            Autodesk.AutoCAD.ApplicationServices.Document doc = session.CurrentDocument;
             Transaction trans = session.CurrentTransaction;
             BlockTable acBlkTbl;
 
@@ -174,7 +172,6 @@ namespace AlnoTro
             SelvaRel.Civil3DSession session = SelvaRel.Civil3DSessions.GetSession(hSession);
 
             Database defaultDB = session.CurrentDatabase;
-            Autodesk.AutoCAD.ApplicationServices.Document doc = session.CurrentDocument;
             Transaction trans = session.CurrentTransaction;
 
             ObjectId curveId = WelneNix.DatabaseServices.HandleToObjectId(id, defaultDB);
@@ -210,7 +207,6 @@ namespace AlnoTro
             SelvaRel.Civil3DSession session = SelvaRel.Civil3DSessions.GetSession(hSession);
 
             Database defaultDB = session.CurrentDatabase;
-            Autodesk.AutoCAD.ApplicationServices.Document doc = session.CurrentDocument;
             Transaction trans = session.CurrentTransaction;
 
             ObjectId curveId = WelneNix.DatabaseServices.HandleToObjectId(id, defaultDB);
@@ -232,7 +228,6 @@ namespace AlnoTro
             SelvaRel.Civil3DSession session = SelvaRel.Civil3DSessions.GetSession(hSession);
 
             Database defaultDB = session.CurrentDatabase;
-            Autodesk.AutoCAD.ApplicationServices.Document doc = session.CurrentDocument;
             Transaction trans = session.CurrentTransaction;
 
             ObjectId curveId = WelneNix.DatabaseServices.HandleToObjectId(id, defaultDB);
@@ -266,7 +261,6 @@ namespace AlnoTro
             SelvaRel.Civil3DSession session = SelvaRel.Civil3DSessions.GetSession(hSession);
 
             Database defaultDB = session.CurrentDatabase;
-            Autodesk.AutoCAD.ApplicationServices.Document doc = session.CurrentDocument;
             Transaction trans = session.CurrentTransaction;
 
             ObjectId curveId = WelneNix.DatabaseServices.HandleToObjectId(id, defaultDB);
@@ -379,7 +373,6 @@ namespace AlnoTro
             SelvaRel.Civil3DSession session = SelvaRel.Civil3DSessions.GetSession(hSession);
 
             Database defaultDB = session.CurrentDatabase;
-            Autodesk.AutoCAD.ApplicationServices.Document doc = session.CurrentDocument;
             Transaction trans = session.CurrentTransaction;
 
             System.Collections.ArrayList list = new System.Collections.ArrayList();

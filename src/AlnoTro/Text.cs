@@ -25,7 +25,6 @@ namespace AlnoTro
             Civil3DSession session = Civil3DSessions.GetSession(hSession);
 
             Database db = session.CurrentDatabase;
-            Document doc = session.CurrentDocument;
             Transaction ts = session.CurrentTransaction;
             GlobalSettings gs = session.CurrentGlobalSettings;
 
@@ -109,7 +108,6 @@ namespace AlnoTro
             Civil3DSession session = Civil3DSessions.GetSession(hSession);
             
             Database db = session.CurrentDatabase;
-            Document doc = session.CurrentDocument;
             Transaction ts = session.CurrentTransaction;
 
             ArrayList list = new ArrayList();
@@ -180,12 +178,7 @@ namespace AlnoTro
             // The matrix passed on combines this reference's BlockTransform with the outer ones.
             Matrix3d transform = parent * br.BlockTransform;
 
-            // Matrix describing both position and orientation of block. After you
-            // construct the block reference and locate it in the drawing, you can 
-            // use the BlockTransform property to get the transformation matrix.
-            Matrix3d bm = transform;
-
-            GetTexts(blockDefinition, bm, session, list);
+            GetTexts(blockDefinition, transform, session, list);
         }
 
         public static void Get(Int32 hSession, Int64 handle, out string text, out string layer_name, out Double n, out Double e, out Double h, out Double text_height, out Double rotation_angle, out Int32 insertion_style, out Int32 color)

@@ -99,8 +99,7 @@ namespace AlnoTro
                         Document acdoc = civ3dsession.CurrentDocument;
                         Editor ed = acdoc.Editor;
                         
-                        string ssss = "AddPoints, group name = " + newGroup.Name + ", num of points= " + newGroup.PointCount.ToString();
-                        ed.WriteMessage(ssss);
+                        ed.WriteMessage("AddPoints, group name = " + newGroup.Name + ", num of points= " + newGroup.PointCount.ToString());
 
                         surface.PointGroups.Add(newGroup);
                         // The surface is rebuilt so that the points of the new group are included.
@@ -206,9 +205,7 @@ namespace AlnoTro
                     if (entity is AcadBlockReference)
                     {
                         AcadBlockReference br = entity as AcadBlockReference;
-                        string name = br.Name;
-
-                        AcadBlock aeccBlock = aeccBlocks.Item(name);
+                        AcadBlock aeccBlock = aeccBlocks.Item(br.Name);
                         foreach (object surface in aeccBlock)
                         {
                             if (surface is AeccTinSurface)

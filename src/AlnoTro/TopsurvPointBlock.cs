@@ -35,13 +35,9 @@ namespace AlnoTro
             // Get all necessary objects
             Civil3DSession civil3DSession = Civil3DSessions.GetSession(hSession);
             Database CurrentDatabase = civil3DSession.CurrentDatabase;
-            Document CurrentDocument = civil3DSession.CurrentDocument;
             Transaction CurrentTransaction = civil3DSession.CurrentTransaction;
             // The global settings supply the text size and offset used to place the label.
             GlobalSettings gs = civil3DSession.CurrentGlobalSettings;
-
-            AcadDatabase CurrentAcadDatabase = (AcadDatabase)(CurrentDatabase.AcadDatabase);
-            AcadModelSpace pAcadModelSpace = CurrentAcadDatabase.ModelSpace;
 
             // Get block insertion point
             Point3d insertionPoint = new Point3d(e, n, h);
@@ -65,7 +61,7 @@ namespace AlnoTro
             DBPoint pt = new DBPoint(insertionPoint);
 
             // Add the new point to the block definition
-            ObjectId ptID = newBlock.AppendEntity(pt);
+            newBlock.AppendEntity(pt);
             CurrentTransaction.AddNewlyCreatedDBObject(pt, true);
 
             // Add name

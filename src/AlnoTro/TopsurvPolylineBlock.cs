@@ -35,11 +35,7 @@ namespace AlnoTro
             // Get all necessary objects
             Civil3DSession civil3DSession = Civil3DSessions.GetSession(hSession);
             Database CurrentDatabase = civil3DSession.CurrentDatabase;
-            Document CurrentDocument = civil3DSession.CurrentDocument;
             Transaction CurrentTransaction = civil3DSession.CurrentTransaction;
-
-            AcadDatabase CurrentAcadDatabase = (AcadDatabase)(CurrentDatabase.AcadDatabase);
-            AcadModelSpace pAcadModelSpace = CurrentAcadDatabase.ModelSpace;
 
             // Get block insertion point
             Point3d insertionPoint = new Point3d(e, n, h);
@@ -111,13 +107,9 @@ namespace AlnoTro
             // Get all necessary objects
             Civil3DSession civil3DSession = Civil3DSessions.GetSession(hSession);
             Database CurrentDatabase = civil3DSession.CurrentDatabase;
-            Document CurrentDocument = civil3DSession.CurrentDocument;
             Transaction CurrentTransaction = civil3DSession.CurrentTransaction;
             // The global settings provide the label height and offset.
             GlobalSettings gs = civil3DSession.CurrentGlobalSettings;
-
-            AcadDatabase CurrentAcadDatabase = (AcadDatabase)(CurrentDatabase.AcadDatabase);
-            AcadModelSpace pAcadModelSpace = CurrentAcadDatabase.ModelSpace;
 
             // Get block insertion point
             Point3d insertionPoint = new Point3d(e, n, h);

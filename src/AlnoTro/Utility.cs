@@ -28,7 +28,6 @@ namespace AlnoTro
         {
             Civil3DSession civil3DSession = Civil3DSessions.GetSession(hSession);
             Database CurrentDatabase = civil3DSession.CurrentDatabase;
-            Document CurrentDocument = civil3DSession.CurrentDocument;
             Transaction CurrentTransaction = civil3DSession.CurrentTransaction;
 
             ObjectId blockReferenceId = DatabaseServices.HandleToObjectId(hBlockReference, CurrentDatabase);
@@ -61,11 +60,7 @@ namespace AlnoTro
         /// </summary>
         public static int GetByLayerFlag32()
         {
-            int result;
-
-            result = System.Int32.MinValue;
-
-            return result;
+            return System.Int32.MinValue;
         }
 
         /// <summary>
@@ -73,11 +68,7 @@ namespace AlnoTro
         /// </summary>
         public static int GetByCodeFlag32()
         {
-            int result;
-
-            result = 0x40000000;
-
-            return result;
+            return 0x40000000;
         }
 
         /// <summary>
@@ -85,11 +76,7 @@ namespace AlnoTro
         /// </summary>
         public static int GetByMask32()
         {
-            int result;
-
-            result = (GetByLayerFlag32() | GetByCodeFlag32());
-
-            return result;
+            return (GetByLayerFlag32() | GetByCodeFlag32());
         }
 
     }

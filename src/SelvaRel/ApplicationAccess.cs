@@ -97,8 +97,7 @@ namespace SelvaRel
 			}
 			catch (Exception e)
 			{
-				string text = "ZoomExtents failed: " + e.Message;
-				Trace.Message(text);
+				Trace.Message("ZoomExtents failed: " + e.Message);
 			}
 		}
 
@@ -121,8 +120,7 @@ namespace SelvaRel
 			}
 			catch (Exception e)
 			{
-				string text = "Initialize failed: " + e.Message;
-				Trace.Message(text);
+				Trace.Message("Initialize failed: " + e.Message);
 			}
 			// False means no running instance was found or the call failed.
 			return false;
@@ -140,8 +138,7 @@ namespace SelvaRel
 			}
 			catch (Exception e)
 			{
-				string text = "GetDrawingsCount failed: " + e.Message;
-				Trace.Message(text);
+				Trace.Message("GetDrawingsCount failed: " + e.Message);
 			}
 			// A count of zero is also returned when the lookup fails, so it does not prove that no
 			// drawings are open.
@@ -163,8 +160,7 @@ namespace SelvaRel
 			}
 			catch (Exception e)
 			{
-				string text = "GetDrawingName failed: " + e.Message;
-				Trace.Message(text);
+				Trace.Message("GetDrawingName failed: " + e.Message);
 			}
 		}
 
@@ -184,8 +180,7 @@ namespace SelvaRel
 			}
 			catch (Exception e)
 			{
-				string text = "HasDrawing failed: " + e.Message;
-				Trace.Message(text);
+				Trace.Message("HasDrawing failed: " + e.Message);
 			}
 			return false;
 		}
@@ -211,8 +206,7 @@ namespace SelvaRel
 			}
 			catch (Exception e)
 			{
-				string text = "IsAcadApplicationActive failed: " + e.Message;
-				Trace.Message(text);
+				Trace.Message("IsAcadApplicationActive failed: " + e.Message);
 			}
 		}
 
@@ -230,8 +224,7 @@ namespace SelvaRel
 			}
 			catch (Exception e)
 			{
-				string text = "SetTopmost failed: " + e.Message;
-				Trace.Message(text);
+				Trace.Message("SetTopmost failed: " + e.Message);
 			}
 		}
 
@@ -244,8 +237,7 @@ namespace SelvaRel
 			}
 			catch (Exception e)
 			{
-				string text = "GetWindowHandle failed: " + e.Message;
-				Trace.Message(text);
+				Trace.Message("GetWindowHandle failed: " + e.Message);
 			}
 			// Zero is returned when no window handle can be obtained.
 			return 0;
@@ -272,8 +264,7 @@ namespace SelvaRel
 			}
 			catch (Exception e)
 			{
-				string text = "ExportLandXML failed: " + e.Message;
-				Trace.Message(text);
+				Trace.Message("ExportLandXML failed: " + e.Message);
 			}
 		}
 

@@ -197,8 +197,7 @@ namespace SelvaRel
         }
         public static int OpenSession(string documentName)
         {
-            string str = "OpenSession: " + documentName;
-            AlnoTro.Trace.Message(str);
+            AlnoTro.Trace.Message("OpenSession: " + documentName);
 
             Civil3DSession session = new Civil3DSession();
             session.Initialize(documentName);
@@ -208,8 +207,7 @@ namespace SelvaRel
         }
         public static void CloseSession(int handle)
         {
-            string str = "CloseSession: " + handle.ToString();
-            AlnoTro.Trace.Message(str);
+            AlnoTro.Trace.Message("CloseSession: " + handle.ToString());
             
             Civil3DSession session = GetSession(handle);
             session.Uninitialize();
@@ -218,16 +216,14 @@ namespace SelvaRel
         }
         public static void OpenDocumentLock(int handle)
         {
-            string str = "OpenDocumentLock: " + handle.ToString();
-            AlnoTro.Trace.Message(str);
+            AlnoTro.Trace.Message("OpenDocumentLock: " + handle.ToString());
 
             Civil3DSession session = GetSession(handle);
             session.OpenDocumentLock();
         }
         public static void CloseDocumentLock(int handle)
         {
-            string str = "CloseDocumentLock: " + handle.ToString();
-            AlnoTro.Trace.Message(str);
+            AlnoTro.Trace.Message("CloseDocumentLock: " + handle.ToString());
 
             Civil3DSession session = GetSession(handle);
             session.CloseDocumentLock();
@@ -235,16 +231,14 @@ namespace SelvaRel
 
         public static void OpenTransaction(int handle)
         {
-            string str = "OpenTransaction: " + handle.ToString();
-            AlnoTro.Trace.Message(str);
+            AlnoTro.Trace.Message("OpenTransaction: " + handle.ToString());
 
             Civil3DSession session = GetSession(handle);
             session.OpenTransaction();
         }
         public static void CloseTransaction(int handle)
         {
-            string str = "CloseTransaction: " + handle.ToString();
-            AlnoTro.Trace.Message(str);
+            AlnoTro.Trace.Message("CloseTransaction: " + handle.ToString());
 
             Civil3DSession session = GetSession(handle);
             session.CloseTransaction();

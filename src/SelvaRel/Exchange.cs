@@ -170,8 +170,7 @@ public class Exchange
         }
         catch (System.Exception ex)
         {
-            string msg = "ExportLandXML failed: " + ex.Message;
-            AlnoTro.Trace.Message(msg);
+            AlnoTro.Trace.Message("ExportLandXML failed: " + ex.Message);
         }
     }
 
@@ -225,8 +224,7 @@ public class Exchange
         }
         catch (System.Exception ex)
         {
-            string msg = "ExportLandXML failed: " + ex.Message;
-            AlnoTro.Trace.Message(msg);
+            AlnoTro.Trace.Message("ExportLandXML failed: " + ex.Message);
         }
     }
 
@@ -256,8 +254,7 @@ public class Exchange
         }
         catch (System.Exception ex)
         {
-            string msg = "ImportLandXML failed: " + ex.Message;
-            AlnoTro.Trace.Message(msg);
+            AlnoTro.Trace.Message("ImportLandXML failed: " + ex.Message);
         }
     }
 }
