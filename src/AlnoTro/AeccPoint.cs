@@ -20,78 +20,78 @@ namespace AlnoTro
 			Civil3DSession session = Civil3DSessions.GetSession(hSession);
 			AeccApplication app = session.CurrentAeccApplication;
 			IAeccDocument oDocument = (IAeccDocument)app.ActiveDocument;
-			AeccPoints __AeccPoints = oDocument.Points;
+			AeccPoints points = oDocument.Points;
 			// Points.Add takes easting first, so the northing and easting arguments are swapped
 			// into X, Y, Z order here.
-			AeccLandPoint __AeccPoint = __AeccPoints.Add(new double[3] { e, n, h });
-			__AeccPoint.Name = name;
-			__AeccPoint.Description = description;
+			AeccLandPoint point = points.Add(new double[3] { e, n, h });
+			point.Name = name;
+			point.Description = description;
 			AcadLayers layers = oDocument.Layers;
-			AcadLayer __AcadLayer = null;
+			AcadLayer layer = null;
 			// Item throws when the layer does not exist, so the exception is swallowed and a null
 			// layer means it must be created.
 			try
 			{
-				__AcadLayer = layers.Item(layer_name);
+				layer = layers.Item(layer_name);
 			}
 			catch
 			{
 			}
 
-			if (__AcadLayer == null)
+			if (layer == null)
 			{
 				layers.Add(layer_name);
 
 			}
 
 			// The layer is assigned by name, so it has to exist before this line.
-			__AeccPoint.Layer = layer_name;
+			point.Layer = layer_name;
 
 			// The caller gets a persistent handle rather than the session-bound ObjectID, and
 			// passes it back later to look the point up.
-			return AeccDatabaseServices.ObjectIdToHandle(__AeccPoint.ObjectID);
+			return AeccDatabaseServices.ObjectIdToHandle(point.ObjectID);
 		}
 		public static Int64 Create(Int32 hSession, string name, string layer_name, string description, Double n, Double e, Double h, Int32 color, Int32 style)
 		{
 			Civil3DSession session = Civil3DSessions.GetSession(hSession);
 			AeccApplication app = session.CurrentAeccApplication;
 			IAeccDocument oDocument = (IAeccDocument)app.ActiveDocument;
-			AeccPoints __AeccPoints = oDocument.Points;
-			AeccLandPoint __AeccPoint = __AeccPoints.Add(new double[3] { e, n, h });
-			__AeccPoint.Name = name;
-			__AeccPoint.Description = description;
+			AeccPoints points = oDocument.Points;
+			AeccLandPoint point = points.Add(new double[3] { e, n, h });
+			point.Name = name;
+			point.Description = description;
 			AcadLayers layers = oDocument.Layers;
-			AcadLayer __AcadLayer = null;
+			AcadLayer layer = null;
 			try
 			{
-				__AcadLayer = layers.Item(layer_name);
+				layer = layers.Item(layer_name);
 			}
 			catch
 			{
 			}
 
-			if (__AcadLayer == null)
+			if (layer == null)
 			{
 				layers.Add(layer_name);
 
 			}
 
-			__AeccPoint.Layer = layer_name;
+			point.Layer = layer_name;
 
 			// Unlike the overload above, this one also applies a point style and the session's
 			// label style; the color argument is not used.
-			__AeccPoint.Style = PointStyle.GetAeccPointStyle(hSession, style);
-			__AeccPoint.LabelStyle = session.AeccPointLabelStyle;
+			point.Style = PointStyle.GetAeccPointStyle(hSession, style);
+			point.LabelStyle = session.AeccPointLabelStyle;
 
-			return AeccDatabaseServices.ObjectIdToHandle(__AeccPoint.ObjectID);
+			return AeccDatabaseServices.ObjectIdToHandle(point.ObjectID);
 		}
 		//color
 		public static void SetColor(Int32 hSession, Int64 id, Int32 color)
 		{
-			AeccLandPoint __AeccPoint = FindPoint(hSession, id);
+			AeccLandPoint point = FindPoint(hSession, id);
 
 			// A set ByLayer flag gives ByLayer; otherwise the value is a Win32 colour.
-			AcadAcCmColor trueColor = __AeccPoint.TrueColor;
+			AcadAcCmColor trueColor = point.TrueColor;
 			if ((color & Utility.GetByLayerFlag32()) == 0)
 			{
 				System.Drawing.Color rgb = Conversions.ConvertFromWin32Color(color);
@@ -101,13 +101,13 @@ namespace AlnoTro
 			{
 				trueColor.ColorMethod = AcColorMethod.acColorMethodByLayer;
 			}
-			__AeccPoint.TrueColor = trueColor;
+			point.TrueColor = trueColor;
 		}
 		//style
 		public static void SetStyle(Int32 hSession, Int64 id, Int32 style)
 		{
-			AeccLandPoint __AeccPoint = FindPoint(hSession, id);
-			__AeccPoint.Style = PointStyle.GetAeccPointStyle(hSession, style);
+			AeccLandPoint point = FindPoint(hSession, id);
+			point.Style = PointStyle.GetAeccPointStyle(hSession, style);
 		}
 
 		/// <summary>
@@ -127,9 +127,9 @@ namespace AlnoTro
 			IAeccDatabase database = (IAeccDatabase)app.ActiveDocument.Database;
 
 			// Turns the handle returned by Create back into an ObjectID of the current database.
-			AeccLandPoint __AeccPoint = (AeccLandPoint)database.ObjectIdToObject(AeccDatabaseServices.HandleToObjectId(point_id));
+			AeccLandPoint point = (AeccLandPoint)database.ObjectIdToObject(AeccDatabaseServices.HandleToObjectId(point_id));
 
-			return __AeccPoint.Number.ToString();
+			return point.Number.ToString();
 		}
 
 		/// <summary>
@@ -139,7 +139,7 @@ namespace AlnoTro
 		public static void GetObjectIdCollection(Int32 hSession, out IEnumerator enumerator)
 		{
 			Civil3DSession session = Civil3DSessions.GetSession(hSession);
-			ArrayList __ArrayList = new ArrayList();
+			ArrayList ids = new ArrayList();
 			session.AeccPoints.Clear();
 
 			// Any failure here is swallowed, so a partial list is returned instead of an error.
@@ -155,7 +155,7 @@ namespace AlnoTro
 						// Points placed directly in the drawing keep their stored coordinates,
 						// hence the identity transform.
 						Int64 id = session.AeccPoints.Add(pt, Matrix3d.Identity);
-						__ArrayList.Add(id);
+						ids.Add(id);
 					}
 				}
 			}
@@ -185,7 +185,7 @@ namespace AlnoTro
 								// coordinates.
 								Matrix3d matrix = AeccDatabaseServices.GetTransformMatrix(block_ref, block);
 								Int64 id = session.AeccPoints.Add(aecc_pt, matrix);
-								__ArrayList.Add(id);
+								ids.Add(id);
 							}
 						}
 					}
@@ -193,7 +193,7 @@ namespace AlnoTro
 			}
 			catch { }
 
-			enumerator = __ArrayList.GetEnumerator();
+			enumerator = ids.GetEnumerator();
 		}
 
 		/// <summary>

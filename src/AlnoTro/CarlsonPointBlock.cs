@@ -56,17 +56,17 @@ namespace AlnoTro
 
             // Each call ensures that the info layer and the definition exist before the attribute
             // is made.
-            long a1 = CreateOrReturnAttributeDefinition(hSession, InfoLayers.NameLayer, code_name);
-            long a2 = CreateOrReturnAttributeDefinition(hSession, InfoLayers.ElevationLayer, code_name);
-            long a3 = CreateOrReturnAttributeDefinition(hSession, InfoLayers.CodeStyleLayer, code_name);
+            long nameAttDef = CreateOrReturnAttributeDefinition(hSession, InfoLayers.NameLayer, code_name);
+            long elevationAttDef = CreateOrReturnAttributeDefinition(hSession, InfoLayers.ElevationLayer, code_name);
+            long codeAttDef = CreateOrReturnAttributeDefinition(hSession, InfoLayers.CodeStyleLayer, code_name);
 
             // Attribute tags are made per code, so each code has its own definitions in the shared
             // block.
-            Attributes.CreateAttribute(hSession, lBlockReference, a1,
+            Attributes.CreateAttribute(hSession, lBlockReference, nameAttDef,
                 InfoLayers.NameLayer.GenerateAttributeTag(code_name), name, n, e, h);
-            Attributes.CreateAttribute(hSession, lBlockReference, a2,
+            Attributes.CreateAttribute(hSession, lBlockReference, elevationAttDef,
                 InfoLayers.ElevationLayer.GenerateAttributeTag(code_name), elevation_string, n, e, h);
-            Attributes.CreateAttribute(hSession, lBlockReference, a3,
+            Attributes.CreateAttribute(hSession, lBlockReference, codeAttDef,
                 InfoLayers.CodeStyleLayer.GenerateAttributeTag(code_name), code_record, n, e, h);
 
             return lBlockReference;

@@ -163,8 +163,8 @@ public class Circle
                 {
                     Autodesk.AutoCAD.DatabaseServices.Circle cir = dbo as Autodesk.AutoCAD.DatabaseServices.Circle;
                     // Model space circles need no transform, so the identity matrix is used.
-                    long l = session.Circles.Add(cir, Matrix3d.Identity);
-                    ids.Add(l);
+                    long index = session.Circles.Add(cir, Matrix3d.Identity);
+                    ids.Add(index);
                 }
                 catch (System.Exception)
                 {
@@ -197,8 +197,8 @@ public class Circle
                 try
                 {
                     Autodesk.AutoCAD.DatabaseServices.Circle cir = dbo as Autodesk.AutoCAD.DatabaseServices.Circle;
-                    long l = session.Circles.Add(cir, tm);
-                    list.Add(l);
+                    long index = session.Circles.Add(cir, tm);
+                    list.Add(index);
                 }
                 catch (System.Exception)
                 {

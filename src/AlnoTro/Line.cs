@@ -57,22 +57,22 @@ namespace AlnoTro
         private static void ExtractLines(D.BlockReference br, Civil3DSession session, System.Collections.ArrayList list, G.Matrix3d parent)
         {
             // The block record is opened for write although only its contents are read.
-            D.BlockTableRecord obj1 = session.CurrentTransaction.GetObject(br.BlockTableRecord, D.OpenMode.ForWrite) as D.BlockTableRecord;
-            var trans = parent * br.BlockTransform;
+            D.BlockTableRecord btr = session.CurrentTransaction.GetObject(br.BlockTableRecord, D.OpenMode.ForWrite) as D.BlockTableRecord;
+            var matrix = parent * br.BlockTransform;
 
-            foreach (D.ObjectId id in obj1)
+            foreach (D.ObjectId id in btr)
             {
-                D.DBObject obj2 = session.CurrentTransaction.GetObject(id, D.OpenMode.ForRead);
-                if (obj2 is Autodesk.AutoCAD.DatabaseServices.Line)
+                D.DBObject obj = session.CurrentTransaction.GetObject(id, D.OpenMode.ForRead);
+                if (obj is Autodesk.AutoCAD.DatabaseServices.Line)
                 {
-                    var acLine = obj2 as Autodesk.AutoCAD.DatabaseServices.Line;
-                    var hndl = session.Lines.Add(acLine, trans);
+                    var acLine = obj as Autodesk.AutoCAD.DatabaseServices.Line;
+                    var hndl = session.Lines.Add(acLine, matrix);
                     list.Add(hndl);
                 }
-                else if (obj2 is D.BlockReference)
+                else if (obj is D.BlockReference)
                 {
-                    var acBlkRef = obj2 as D.BlockReference;
-                    ExtractLines(acBlkRef, session, list, trans);
+                    var acBlkRef = obj as D.BlockReference;
+                    ExtractLines(acBlkRef, session, list, matrix);
                 }
             }
         }

@@ -37,10 +37,10 @@ namespace AlnoTro
 
             // Append and AddNewlyCreatedDBObject must both happen inside the session transaction;
             // the point is only saved if that transaction is committed.
-            D.ObjectId acOjbId = acBlkTblRec.AppendEntity(acpt);
+            D.ObjectId acObjId = acBlkTblRec.AppendEntity(acpt);
             tr.AddNewlyCreatedDBObject(acpt, true);
 
-            return WelneNix.DatabaseServices.ObjectIdToHandle(acOjbId);
+            return WelneNix.DatabaseServices.ObjectIdToHandle(acObjId);
         }
 
         public static void GetObjectIdCollection(int hSession, out System.Collections.IEnumerator enumerator)
@@ -82,22 +82,22 @@ namespace AlnoTro
         /// </summary>
         private static void ExtractPoints(D.BlockReference br, Civil3DSession session, System.Collections.ArrayList list, G.Matrix3d parent)
         {
-            D.BlockTableRecord obj1 = session.CurrentTransaction.GetObject(br.BlockTableRecord, D.OpenMode.ForWrite) as D.BlockTableRecord;
-            var trans = parent * br.BlockTransform;
+            D.BlockTableRecord btr = session.CurrentTransaction.GetObject(br.BlockTableRecord, D.OpenMode.ForWrite) as D.BlockTableRecord;
+            var matrix = parent * br.BlockTransform;
 
-            foreach (D.ObjectId id in obj1)
+            foreach (D.ObjectId id in btr)
             {
-                D.DBObject obj2 = session.CurrentTransaction.GetObject(id, D.OpenMode.ForRead);
-                if (obj2 is Autodesk.AutoCAD.DatabaseServices.DBPoint)
+                D.DBObject obj = session.CurrentTransaction.GetObject(id, D.OpenMode.ForRead);
+                if (obj is Autodesk.AutoCAD.DatabaseServices.DBPoint)
                 {
-                    var acDbPoints = obj2 as Autodesk.AutoCAD.DatabaseServices.DBPoint;
-                    var hndl = session.Points.Add(acDbPoints, trans);
+                    var acDbPoints = obj as Autodesk.AutoCAD.DatabaseServices.DBPoint;
+                    var hndl = session.Points.Add(acDbPoints, matrix);
                     list.Add(hndl);
                 }
-                else if (obj2 is D.BlockReference)
+                else if (obj is D.BlockReference)
                 {
-                    var acBlkRef = obj2 as D.BlockReference;
-                    ExtractPoints(acBlkRef, session, list, trans);
+                    var acBlkRef = obj as D.BlockReference;
+                    ExtractPoints(acBlkRef, session, list, matrix);
                 }
             }
         }

@@ -123,22 +123,22 @@ namespace AlnoTro
         /// </summary>
         private static void ExtractPolyfaces(D.BlockReference br, Civil3DSession session, System.Collections.ArrayList list, Autodesk.AutoCAD.Geometry.Matrix3d parent)
         {
-            D.BlockTableRecord obj1 = session.CurrentTransaction.GetObject(br.BlockTableRecord, D.OpenMode.ForWrite) as D.BlockTableRecord;
-            var trans = parent * br.BlockTransform;
+            D.BlockTableRecord btr = session.CurrentTransaction.GetObject(br.BlockTableRecord, D.OpenMode.ForWrite) as D.BlockTableRecord;
+            var matrix = parent * br.BlockTransform;
 
-            foreach (D.ObjectId id in obj1)
+            foreach (D.ObjectId id in btr)
             {
-                D.DBObject obj2 = session.CurrentTransaction.GetObject(id, D.OpenMode.ForRead);
-                if (obj2 is D.PolyFaceMesh)
+                D.DBObject obj = session.CurrentTransaction.GetObject(id, D.OpenMode.ForRead);
+                if (obj is D.PolyFaceMesh)
                 {
-                    var acPolyFaceMesh = obj2 as D.PolyFaceMesh;
-                    var hndl = session.Polyfaces.Add(acPolyFaceMesh, trans, session);
+                    var acPolyFaceMesh = obj as D.PolyFaceMesh;
+                    var hndl = session.Polyfaces.Add(acPolyFaceMesh, matrix, session);
                     list.Add(hndl);
                 }
-                else if (obj2 is D.BlockReference)
+                else if (obj is D.BlockReference)
                 {
-                    var acBlkRef = obj2 as D.BlockReference;
-                    ExtractPolyfaces(acBlkRef, session, list, trans);
+                    var acBlkRef = obj as D.BlockReference;
+                    ExtractPolyfaces(acBlkRef, session, list, matrix);
                 }
             }
         }

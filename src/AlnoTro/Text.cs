@@ -33,39 +33,39 @@ namespace AlnoTro
             // FontDistance 0.5 and nPos 2, the text sits at e + 0.5 and n - 3.0.
             Point3d pos = new Point3d(new Double[]{ e + gs.FontDistance, n - nPos * (gs.TextSize + gs.FontDistance), h });
             
-            MText dt = new MText();
-            dt.SetDatabaseDefaults();
-            dt.Location = pos;
-            dt.Layer = layer_name;
-            dt.Contents = text;
-            dt.TextHeight = gs.TextSize;
-            dt.Attachment = AttachmentPoint.BottomLeft;
-            dt.Annotative = AnnotativeStates.NotApplicable;
+            MText mtext = new MText();
+            mtext.SetDatabaseDefaults();
+            mtext.Location = pos;
+            mtext.Layer = layer_name;
+            mtext.Contents = text;
+            mtext.TextHeight = gs.TextSize;
+            mtext.Attachment = AttachmentPoint.BottomLeft;
+            mtext.Annotative = AnnotativeStates.NotApplicable;
 
             // Any color that has the by-layer flag bit set is drawn ByLayer, whatever its other
             // bits hold. Only a value without that bit is converted as a Win32 color.
             if ((color & Utility.GetByLayerFlag32()) == 0)
             {
-                dt.Color = Autodesk.AutoCAD.Colors.Color.FromColor(Conversions.ConvertFromWin32Color(color));
+                mtext.Color = Autodesk.AutoCAD.Colors.Color.FromColor(Conversions.ConvertFromWin32Color(color));
             }
             else
             {
                 // Index 256 together with ColorMethod.ByLayer makes the text take its color from
                 // its layer.
-                dt.Color = Autodesk.AutoCAD.Colors.Color.FromColorIndex(ColorMethod.ByLayer, 256);
+                mtext.Color = Autodesk.AutoCAD.Colors.Color.FromColorIndex(ColorMethod.ByLayer, 256);
             }
 
-            dt.TextStyleId = db.Textstyle;
+            mtext.TextStyleId = db.Textstyle;
 
             BlockTable table = (BlockTable)ts.GetObject(db.BlockTableId, OpenMode.ForRead);
             // Model space is opened for write because the new text is appended to it. The block
             // table itself is only read.
             BlockTableRecord ms = (BlockTableRecord)ts.GetObject(table[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
-            ObjectId id = ms.AppendEntity(dt);
+            ObjectId id = ms.AppendEntity(mtext);
             // The new entity must be registered with the session transaction, or it is not
             // committed with the transaction. The transaction is owned by the session and is not
             // committed here.
-            ts.AddNewlyCreatedDBObject(dt, true);
+            ts.AddNewlyCreatedDBObject(mtext, true);
 
             // The caller gets the handle of the new entity, not its ObjectId, so the value stays
             // valid outside this session.

@@ -117,18 +117,18 @@ namespace AlnoTro
 
         public static string GetOrCreateSelvatroSurfaceStyle(IAeccDocument oAeccDoc)
         {
-            string RetVal = "Selvatro Surface Style";
+            string styleName = "Selvatro Surface Style";
             AeccSurfaceStyle surfaceStyle;
 
             try
             {
                 // The indexer throws when no style of that name exists. That exception is what
                 // leads to creating the style.
-                surfaceStyle = oAeccDoc.SurfaceStyles[RetVal];
+                surfaceStyle = oAeccDoc.SurfaceStyles[styleName];
             }
             catch
             {
-                surfaceStyle = oAeccDoc.SurfaceStyles.Add(RetVal);
+                surfaceStyle = oAeccDoc.SurfaceStyles.Add(styleName);
 
                 surfaceStyle.TriangleStyle.DisplayStylePlan.Visible = true;
                 surfaceStyle.BoundaryStyle.DisplayExteriorBoundaries = false;
@@ -146,7 +146,7 @@ namespace AlnoTro
                 surfaceStyle.WatershedStyle.DisplayStylePlan.Visible = false;
             }
 
-            return RetVal;
+            return styleName;
         }
 
         #endregion
@@ -316,28 +316,28 @@ namespace AlnoTro
                     System.Array a = o as System.Array;
 
                     int index = 0;
-                    double n = 0;
-                    double e = 0;
-                    double h = 0;
+                    double x = 0;
+                    double y = 0;
+                    double z = 0;
                     foreach (double item in a)
                     {
                         switch (index)
                         {
                             case 0:
                                 {
-                                    n = item;
+                                    x = item;
                                     break;
                                 }
 
                             case 1:
                                 {
-                                    e = item;
+                                    y = item;
                                     break;
                                 }
 
                             case 2:
                                 {
-                                    h = item;
+                                    z = item;
                                     break;
                                 }
                         }
@@ -350,7 +350,7 @@ namespace AlnoTro
                             // The first value of each triple becomes X and the second becomes Y.
                             // Each point is transformed to the outer coordinate system before it
                             // is stored.
-                            Point3d point = new Point3d(n, e, h);
+                            Point3d point = new Point3d(x, y, z);
                             Vertex vertex = new Vertex(point.TransformBy(transform));
 
                             m_Vertices.Add(vertex);

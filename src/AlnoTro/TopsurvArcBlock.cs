@@ -106,10 +106,10 @@ namespace AlnoTro
                 {
                     // An unknown linetype is created on demand. A null id leaves the arc on the
                     // linetype it got from the database defaults.
-                    ObjectId attId = Polyline.CreateStandardLineStyle(style, lineTypeTable, CurrentTransaction);
-                    if (!attId.IsNull)
+                    ObjectId lTypeId = Polyline.CreateStandardLineStyle(style, lineTypeTable, CurrentTransaction);
+                    if (!lTypeId.IsNull)
                     {
-                        arc.LinetypeId = attId;
+                        arc.LinetypeId = lTypeId;
                     }
                 }
             }

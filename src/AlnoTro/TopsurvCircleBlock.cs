@@ -100,10 +100,10 @@ namespace AlnoTro
                 {
                     // This creates the missing linetype. If the result is null, the circle keeps
                     // its default linetype.
-                    ObjectId attId = Polyline.CreateStandardLineStyle(style, lineTypeTable, CurrentTransaction);
-                    if (!attId.IsNull)
+                    ObjectId lTypeId = Polyline.CreateStandardLineStyle(style, lineTypeTable, CurrentTransaction);
+                    if (!lTypeId.IsNull)
                     {
-                        circle.LinetypeId = attId;
+                        circle.LinetypeId = lTypeId;
                     }
                 }
             }

@@ -188,10 +188,10 @@ namespace AlnoTro
                 }
                 else
                 {
-                    ObjectId attId = Polyline.CreateStandardLineStyle(style, lineTypeTable, CurrentTransaction);
+                    ObjectId lTypeId = Polyline.CreateStandardLineStyle(style, lineTypeTable, CurrentTransaction);
                     // A null id from the creation step leaves the line on its default linetype.
-                    if (!attId.IsNull) {
-                        line.LinetypeId = attId;
+                    if (!lTypeId.IsNull) {
+                        line.LinetypeId = lTypeId;
                     }
                 }
             }

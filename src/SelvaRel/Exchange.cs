@@ -14,7 +14,7 @@ public class Exchange
     /// This writes a plain-text dump of the corridor geometry, appended to a fixed path. It does
     /// not write LandXML, and sFileName is used only for the empty check.
     /// </summary>
-    public static void ExportLandXML2(int hSession, string sFileName)
+    public static void DumpCorridors(int hSession, string sFileName)
     {
         if (sFileName == string.Empty)
         {
