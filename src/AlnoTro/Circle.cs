@@ -27,7 +27,7 @@ public class Circle
         // northing is Y, with height as Z.
         Point3d center = new Point3d(e, n, h);
         // The normal points along +Z, so the circle lies flat in a horizontal plane at height h.
-        Vector3d vect = new Vector3d(0, 0, 1);
+        Vector3d vect = Vector3d.ZAxis;
         Curve cir = new Autodesk.AutoCAD.DatabaseServices.Circle(center, vect, radius);
 
         // Defaults are applied before the circle is appended, so the explicit layer assigned below
@@ -59,7 +59,7 @@ public class Circle
         BlockTableRecord btr = (BlockTableRecord)transaction.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
 
         Point3d center = new Point3d(e, n, h);
-        Vector3d vect = new Vector3d(0, 0, 1);
+        Vector3d vect = Vector3d.ZAxis;
         Curve cir = new Autodesk.AutoCAD.DatabaseServices.Circle(center, vect, radius);
 
         cir.SetDatabaseDefaults();

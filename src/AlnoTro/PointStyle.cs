@@ -29,7 +29,7 @@ namespace AlnoTro
             {
                 session.AeccPointStyles = new Dictionary<string, AeccPointStyle>();
 
-                for (int i = 0; i < 17; i++)
+                for (int i = 0; i < PointSymbol.SymbolTypeCount; i++)
                 {
                     string sType = string.Empty;
                     // Index 15 is not converted and gets the empty key. Any Add failure, such as a

@@ -21,7 +21,7 @@ namespace AlnoTro
         /// <summary>
         /// Symbol types run from 0 to SymbolTypeCount - 1.
         /// </summary>
-        private const int SymbolTypeCount = 17;
+        internal const int SymbolTypeCount = 17;
 
         /// <summary>
         /// Name of the block of a symbol type; a type outside 0 to 16 throws.
@@ -64,7 +64,7 @@ namespace AlnoTro
                 trans.AddNewlyCreatedDBObject(btr, true);
 
                 // Placeholder geometry: a circle of diameter SymbolSize around the origin.
-                Curve circle = new Autodesk.AutoCAD.DatabaseServices.Circle(new Point3d(0, 0, 0), new Vector3d(0, 0, 1), SymbolSize / 2.0);
+                Curve circle = new Autodesk.AutoCAD.DatabaseServices.Circle(new Point3d(0, 0, 0), Vector3d.ZAxis, SymbolSize / 2.0);
                 circle.SetDatabaseDefaults();
                 btr.AppendEntity(circle);
                 trans.AddNewlyCreatedDBObject(circle, true);

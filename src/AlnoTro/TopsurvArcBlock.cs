@@ -8,7 +8,6 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.Interop;
 using Autodesk.AutoCAD.Interop.Common;
-using System.Windows.Forms;
 using Autodesk.AutoCAD.GraphicsInterface;
 using SelvaRel;
 using WelneNix;

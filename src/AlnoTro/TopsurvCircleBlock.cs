@@ -8,7 +8,6 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.Interop;
 using Autodesk.AutoCAD.Interop.Common;
-using System.Windows.Forms;
 using Autodesk.AutoCAD.GraphicsInterface;
 using SelvaRel;
 using WelneNix;
@@ -57,7 +56,7 @@ namespace AlnoTro
             CurrentTransaction.AddNewlyCreatedDBObject(newBlock, true);
 
             // Create new block content aligned to base point
-            Vector3d normal = new Vector3d(0, 0, 1);
+            Vector3d normal = Vector3d.ZAxis;
             Curve circle = new Autodesk.AutoCAD.DatabaseServices.Circle(insertionPoint, normal, radius);
             circle.SetDatabaseDefaults();
 
