@@ -111,7 +111,7 @@ namespace AlnoTro
 		}
 
 		/// <summary>
-		/// The point whose handle Create returned, looked up as GetPointNumberAsString does.
+		/// The point whose handle Create returned, looked up in the active Civil document's database.
 		/// </summary>
 		private static AeccLandPoint FindPoint(Int32 hSession, Int64 id)
 		{
@@ -122,14 +122,8 @@ namespace AlnoTro
 
 		public static string GetPointNumberAsString(Int32 hSession, Int64 point_id)
 		{
-			Civil3DSession session = Civil3DSessions.GetSession(hSession);
-			AeccApplication app = session.CurrentAeccApplication;
-			IAeccDatabase database = (IAeccDatabase)app.ActiveDocument.Database;
-
-			// Turns the handle returned by Create back into an ObjectID of the current database.
-			AeccLandPoint point = (AeccLandPoint)database.ObjectIdToObject(AeccDatabaseServices.HandleToObjectId(point_id));
-
-			return point.Number.ToString();
+			// Turns the handle returned by Create back into the point of the current database.
+			return FindPoint(hSession, point_id).Number.ToString();
 		}
 
 		/// <summary>
